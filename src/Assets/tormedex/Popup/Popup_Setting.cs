@@ -1,0 +1,81 @@
+using UnityEngine;
+
+public class Popup_Setting : PopupBase 
+{
+	private UISlider _sldMusic;
+	private UISlider _sldSound;
+
+	private UILabel _lblLanguage;
+	private UILabel _lblVer;
+
+	protected override string _goBtnClosePath { get { return "pivot/closePanel/btn_close"; } }
+
+	private void BindComponent()
+	{
+		this._sldMusic = util.GetComponent<UISlider>(gameObject, "pivot/music");
+		this._sldSound = util.GetComponent<UISlider>(gameObject, "pivot/sound");
+		this._lblLanguage = util.GetComponent<UILabel>(gameObject, "pivot/language/lblLang");
+		this._lblVer = util.GetComponent<UILabel>(gameObject, "pivot/version/Label");
+
+		EventDelegate.Add(this._sldMusic.onChange, OnSliderMusicChange);
+		EventDelegate.Add(this._sldSound.onChange, OnSliderSoundChange);
+
+		UIEventListener.Get(util.Find(gameObject, "pivot/language")).onClick = OnClick_btn_language;
+		UIEventListener.Get(util.Find(gameObject, "pivot/version/Label")).onClick = OnClick_btn_market;
+
+		UIEventListener.Get(util.Find(gameObject, "pivot/tutorial/ScrollView/grid/ITEM_Tutorial_1")).onClick = OnClick_tutorial;
+		UIEventListener.Get(util.Find(gameObject, "pivot/tutorial/ScrollView/grid/ITEM_Tutorial_1")).parameter = TutorialHelper.TYPE.MENU_DESC;
+		UIEventListener.Get(util.Find(gameObject, "pivot/tutorial/ScrollView/grid/ITEM_Tutorial_2")).onClick = OnClick_tutorial;
+		UIEventListener.Get(util.Find(gameObject, "pivot/tutorial/ScrollView/grid/ITEM_Tutorial_2")).parameter = TutorialHelper.TYPE.AREA_DESC;
+		UIEventListener.Get(util.Find(gameObject, "pivot/tutorial/ScrollView/grid/ITEM_Tutorial_3")).onClick = OnClick_tutorial;
+		UIEventListener.Get(util.Find(gameObject, "pivot/tutorial/ScrollView/grid/ITEM_Tutorial_3")).parameter = TutorialHelper.TYPE.SPAWN_AREA_FULL;
+		UIEventListener.Get(util.Find(gameObject, "pivot/tutorial/ScrollView/grid/ITEM_Tutorial_4")).onClick = OnClick_tutorial;
+		UIEventListener.Get(util.Find(gameObject, "pivot/tutorial/ScrollView/grid/ITEM_Tutorial_4")).parameter = TutorialHelper.TYPE.BOSS_FAIL;
+	}
+
+	public override void Show (object oArg = null)
+	{
+		base.Show (oArg);
+		this.BindComponent();
+		this._sldMusic.value = PlayerPrefs.GetFloat(PlayerPrefabsKey.VOLUME_BGM, 1.0f);
+		this._sldSound.value = PlayerPrefs.GetFloat(PlayerPrefabsKey.VOLUME_SOUND, 1.0f);
+		this._lblLanguage.text = StringManager.Instance.GetStrLanguage();
+		this._lblVer.text = string.Format("QQ Defense. ver {0}", Application.version);
+	}
+
+	private void OnSliderMusicChange()
+	{
+		SoundManager.Instance.SetVolumeBgm(this._sldMusic.value);
+	}
+
+	private void OnSliderSoundChange()
+	{
+		SoundManager.Instance.SetVolume(this._sldSound.value);
+	}
+
+	private void OnClick_btn_language(GameObject go)
+	{
+		if (StringManager._langType == StringManager.LANG_TYPE.EN)
+		{
+			StringManager._langType = StringManager.LANG_TYPE.KR;
+		}
+		else
+		{
+			StringManager._langType = StringManager.LANG_TYPE.EN;
+		}
+		PlayerPrefs.SetInt(PlayerPrefabsKey.LANG_TYPE, (int)StringManager._langType);
+		this._lblLanguage.text = StringManager.Instance.GetStrLanguage();
+		GameGlobal.Instance._gameScene._ui.ResetByLanguage();
+	}
+
+	private void OnClick_btn_market(GameObject go)
+	{
+		Application.OpenURL(gameutil.GetMarketURL());
+	}
+
+	private void OnClick_tutorial(GameObject go)
+	{
+		TutorialHelper.TYPE t = (TutorialHelper.TYPE)UIEventListener.Get(go).parameter;
+		TutorialHelper.ShowTutorial(t);
+	}
+}
