@@ -84,6 +84,7 @@ public class Block : MonoBehaviour
 
 	public void SetTile(MapResourceSetInfo info)
 	{
+		util.GetComponent<SpriteRenderer>(_go, "tile").sprite = ResourceManager.Load<Sprite>(info.unitTile);
 	}
 
 	public void SetHighlight(bool flag)

@@ -16,6 +16,8 @@ public static class InterstitialHelper
 
     static void RegisterEvent()
     {
+        EH.ON_CLICK_BUTTON -= ON_CLICK_BUTTON;
+        EH.ON_CLICK_BUTTON += ON_CLICK_BUTTON;
     }
 
     static void ON_CLICK_BUTTON(CLICK_BUTTON_TYPE type)

@@ -145,6 +145,7 @@ public class Map : MonoBehaviour
 
             lstOrder++;
         }
+        RepositionBlocks();
         MakePaths();
 
         _isLoaded = true;

@@ -1,0 +1,119 @@
+public enum BLOCK_TYPE
+{
+    UNIT = 0,               //유닛 배치
+    ENEMY_PASS,             //적 이동로
+    ENEMY_PASS_START,       //적 이동 시작
+    ENEMY_PASS_END,         //적 이동 끝
+    BUFF_SPAWN,             //클릭버프 소환
+}
+
+public enum BLOCK_PASS_DIR
+{
+    NONE = 0,
+    UP,
+    RIGHT_UP,
+    RIGHT,
+    RIGHT_DOWN,
+    DOWN,
+    LEFT_DOWN,
+    LEFT,
+    LEFT_UP,
+}
+
+public enum ENEMY_TYPE
+{
+    NORMAL,
+    BOSS,
+    MIMIC,
+}
+
+public enum SHOP_TYPE
+{
+    SHOP_GOLD,
+    SHOP_FUSION,
+    CROSS_PROMOTION,
+}
+
+public enum ITEM_TYPE
+{
+    GOLD,
+    CASH,
+    GAS,
+}
+
+public enum ACTIVE_SKILL_TYPE
+{
+    ATTACK_POWER_INCREASE,
+    ATTACK_SPEED_INCRESE,
+    CRITICAL_RATIO_INCREASE,
+    CRITICAL_DAMAGE_INCREASE,
+    GOLD_SHOWER,
+    FEVER_TIME,
+}
+
+public enum PASSIVE_SKILL_TYPE
+{
+    ATTACK_POWER_INCREASE,
+    ATTACK_POWER_PLUS,
+    ATTACK_SPEED_INCRESE,
+    SPAWN_UNIT_LEVEL_INCREASE,
+    LIGHTNING_HIT_COUNT,
+    LIGHTNING_DAMAGE_DECREASE,
+}
+
+public enum ARTIFACT_TYPE
+{
+    INCREASE_CRITICAL_DAMAGE,
+    INCREASE_CRITICAL_RATIO,
+    INCREASE_MONSTER_DROP_GOLD,
+    INCREASE_MIMIC_SPAWN_PROB,
+    INCREASE_ARTIFACT_DAMAGE,
+    INCREASE_LIGHTNING_BOLT_PROB,
+    INCREASE_ACTIVE_SKILL_DURATION,
+}
+
+public enum ARTIFACT_ARG_TYPE
+{
+    ENEMY_TYPE,
+    ACTIVE_SKILL_ID,
+}
+
+public enum ACHIVEMENT_TYPE
+{
+    MONSTER_KILL,
+    REBIRTH_COUNT,
+    UNIT_FUSION,
+}
+
+public enum CLICK_BUFF_TYPE
+{
+    CASH,
+    GOLD,
+    ATTACK_POWER_INCREASE,
+    ATTACK_SPEED_INCRESE,
+    CRITICAL_RATIO_INCREASE,
+    CRITICAL_DAMAGE_INCREASE,
+    FEVER_TIME,
+    FUSION,
+}
+
+public enum USER_CLICK_BUFF_STATE
+{
+    NONE,
+    SPAWN,
+    WAIT_CLICK,
+    ON_BUFF,
+}
+
+public enum CLICK_BUTTON_TYPE
+{
+    SKILL,
+    SKILL_UPGRADE,
+    ACHIVEMENT,
+    ACHIVEMENT_REWARD,
+}
+
+public enum TUTORIAL_CONDITION_TYPE
+{
+    NONE,
+}

@@ -1,0 +1,34 @@
+// Stand-in for the Unity Ads service: no ads are ever ready unless a test sets them up with SetTestState.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult { Failed, Skipped, Finished }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback;
+    }
+
+    public static class Advertisement
+    {
+        static bool ready;
+        static ShowResult result = ShowResult.Failed;
+        public static bool isInitialized { get; private set; }
+        public static void Initialize(string gameId, bool testMode = false) => isInitialized = true;
+        public static bool IsReady() => ready;
+        public static bool IsReady(string placementId) => ready;
+        public static void Show() => Show(null, null);
+        public static void Show(string placementId) => Show(placementId, null);
+        public static void Show(ShowOptions options) => Show(null, options);
+        public static void Show(string placementId, ShowOptions options) => options?.resultCallback?.Invoke(ready ? result : ShowResult.Failed);
+
+        public static void SetTestState(bool ready, ShowResult result)
+        {
+            Advertisement.ready = ready;
+            Advertisement.result = result;
+        }
+
+        internal static void Reset() { SetTestState(false, ShowResult.Failed); isInitialized = false; }
+    }
+}

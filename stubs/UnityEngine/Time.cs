@@ -1,0 +1,66 @@
+// Stand-in for Unity's Time, Input and Debug: simulated clock advanced by EngineLoop.Frame, host-driven input, console logging.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        internal static double timeD, realD;
+        public static float deltaTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float time => (float)timeD;
+        public static float realtimeSinceStartup => (float)realD;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; internal set; }
+
+        internal static void Reset()
+        {
+            timeD = realD = 0; deltaTime = unscaledDeltaTime = 0; timeScale = 1f; frameCount = 0;
+        }
+    }
+
+    public enum KeyCode { None, Escape, Space, Return, Backspace }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
+        public static Vector3 mousePosition { get; set; }
+        public static bool GetMouseButton(int button) => held[button];
+        public static bool GetMouseButtonDown(int button) => down[button];
+        public static bool GetMouseButtonUp(int button) => up[button];
+        public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
+        public static void PressKey(KeyCode key) => keys.Add(key);
+
+        public static void SetMouseButton(int button, bool isDown)
+        {
+            if (held[button] == isDown) return;
+            held[button] = isDown;
+            if (isDown) down[button] = true; else up[button] = true;
+        }
+
+        internal static void EndFrame()
+        {
+            keys.Clear();
+            Array.Clear(down); Array.Clear(up);
+        }
+
+        internal static void Reset()
+        {
+            EndFrame();
+            Array.Clear(held);
+            mousePosition = Vector3.zero;
+        }
+    }
+
+    public static class Debug
+    {
+        static bool Verbose => Environment.GetEnvironmentVariable("QQDEFENSE_LOG") == "1";
+        public static void Log(object message) { if (Verbose) Console.WriteLine(message); }
+        public static void LogWarning(object message) { if (Verbose) Console.WriteLine(message); }
+        public static void LogError(object message) => Console.Error.WriteLine(message);
+        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+    }
+}
