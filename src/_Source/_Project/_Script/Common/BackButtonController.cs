@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// 뒤로가기(ESC) 버튼 처리, 마지막에 등록된 것부터
+// 닫기 버튼: 클릭과 뒤로가기(ESC), 마지막에 등록된 것부터
 public class BackButtonController : MonoBehaviour
 {
     class Entry
@@ -24,6 +24,8 @@ public class BackButtonController : MonoBehaviour
             GameObject go = new GameObject("BackButtonController");
             _instance = go.AddComponent<BackButtonController>();
         }
+        UIEventListener.Get(goBtn).onClick = cb;
+
         // 같은 버튼은 최신으로
         _instance._lst.RemoveAll(x => x._goBtn == goBtn);
         _instance._lst.Add(new Entry { _goBtn = goBtn, _cb = cb });

@@ -114,6 +114,7 @@ public class UI_GameScene : MonoBehaviour
             {
                 GameObject go = ResourceManager.Instantiate("Prefab/UI/UI_CoolTime", _c._pivotSkill);
                 go.transform.localPosition = new Vector3(i * 120f, 0f, 0f);
+                go.name = "skill" + (i + 1);
                 _lstCoolTime.Add(go.AddComponent<UI_CoolTime>());
             }
 
