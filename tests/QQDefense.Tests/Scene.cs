@@ -26,10 +26,11 @@ public static class Scene
                 }
             }
         }
-        _printed.Clear();
         Host host = new Host();
-        host._print = _printed.Add;
+        host._print = x => { };
         host.Start(1234);
+        _printed = new List<string>();
+        host._print = _printed.Add;
         host.Click("btn_cancel");
         return host;
     }

@@ -79,7 +79,6 @@ public class GameScene : MonoBehaviour
         ClickBuffManager.Instance.Initialize();
         AchivementHelper.Initialize();
         TutorialHelper.Initialize();
-        RedBallHelper.Initialize();
         InterstitialHelper.Initialize();
 
         EH.Send(EH.ON_GAMESCENE_START);

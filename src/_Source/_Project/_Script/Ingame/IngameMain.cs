@@ -12,6 +12,7 @@ public class IngameMain : MonoBehaviour
         DataManager.Instance.Load();
         PopupManager.Initialize();
         GameGlobal.Instance.Initialize();
+        RedBallHelper.Initialize();
 
         GameObject goScene = ResourceManager.Instantiate("Prefab/GameScene", gameObject);
         GameScene gameScene = util.GetOrAddComponent<GameScene>(goScene);
