@@ -16,6 +16,10 @@ public class StartTests
         Block block = scene._map._lstBlock.Single(x => x._unit != null);
         Assert.Equal(BLOCK_TYPE.UNIT, block._blockInfo.type);
 
+        PopupManager.Show<Popup_CrossPromotion>();
+        host.Click("POPUP_CrossPromotion/btn_ok");
+        Assert.Equal(GameGlobal.Instance._crossPromotionInfo.downloadUrl, Application.lastOpenedURL);
+
         string screen = host.Screen();
         Assert.Contains("AnchorTop/stage = Stage 1", screen);
         Assert.Contains("board: " + block._index + ":1 |", screen);
