@@ -480,37 +480,39 @@ public class GameScene : MonoBehaviour
     public void UpgradePassiveSkill(int id)
     {
         PassiveSkill skill = _ingameData._lstPassiveSkill.Find(x => x._id == id);
-        if (skill == null || skill.IsMaxLevel())
+        if (skill != null && skill.IsMaxLevel() == false && Pay(ITEM_TYPE.GOLD, skill.GetUpgradeGold()))
         {
-            return;
+            skill.SetLevel(skill._level + 1);
+            OnUpgraded();
         }
-
-        double gold = skill.GetUpgradeGold();
-        if (gameutil.CheckWallet(ITEM_TYPE.GOLD, gold, true) == false)
-        {
-            return;
-        }
-        _ingameData._gold -= gold;
-        skill.SetLevel(skill._level + 1);
-        OnUpgraded();
     }
 
     public void UpgradeActiveSkill(int id)
     {
         ActiveSkill skill = _ingameData._lstActiveSkill.Find(x => x._id == id);
-        if (skill == null || skill.IsMaxLevel())
+        if (skill != null && skill.IsMaxLevel() == false && Pay(ITEM_TYPE.GOLD, skill.GetUpgradeGold()))
         {
-            return;
+            skill.SetLevel(skill._level + 1);
+            OnUpgraded();
         }
+    }
 
-        double gold = skill.GetUpgradeGold();
-        if (gameutil.CheckWallet(ITEM_TYPE.GOLD, gold, true) == false)
+    //골드나 가스를 지불한다. 모자라면 토스트
+    bool Pay(ITEM_TYPE type, double price)
+    {
+        if (gameutil.CheckWallet(type, price, true) == false)
         {
-            return;
+            return false;
         }
-        _ingameData._gold -= gold;
-        skill.SetLevel(skill._level + 1);
-        OnUpgraded();
+        if (type == ITEM_TYPE.GOLD)
+        {
+            _ingameData._gold -= price;
+        }
+        else
+        {
+            _ingameData._gas -= (long)price;
+        }
+        return true;
     }
 
     void OnUpgraded()
@@ -530,12 +532,10 @@ public class GameScene : MonoBehaviour
             return;
         }
 
-        long gas = (long)DataManager.Instance.GetArtifactUpgradeGas(userArtifact.id, userArtifact.level);
-        if (gameutil.CheckWallet(ITEM_TYPE.GAS, gas, true) == false)
+        if (Pay(ITEM_TYPE.GAS, DataManager.Instance.GetArtifactUpgradeGas(userArtifact.id, userArtifact.level)) == false)
         {
             return;
         }
-        _ingameData._gas -= gas;
         userArtifact.level++;
         OnUpgraded();
     }
@@ -548,8 +548,7 @@ public class GameScene : MonoBehaviour
             return;
         }
 
-        long gas = gameutil.GetArtifactGachaPrice(isLegend);
-        if (gameutil.CheckWallet(ITEM_TYPE.GAS, gas, true) == false)
+        if (Pay(ITEM_TYPE.GAS, gameutil.GetArtifactGachaPrice(isLegend)) == false)
         {
             return;
         }
@@ -579,7 +578,6 @@ public class GameScene : MonoBehaviour
             }
         }
 
-        _ingameData._gas -= gas;
         _ingameData._lstUserArtifact.Add(new User_Artifact() { id = info.id, level = 1 });
         PopupManager.Show<Popup_ArtifactGacha>(info);
         OnUpgraded();
