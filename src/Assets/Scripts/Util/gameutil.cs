@@ -6,8 +6,16 @@ using UnityEngine;
 
 public static class gameutil
 {
-    static Color[] _levelColors;
-    static Color[] _damageLevelColors;
+    static Color[] _levelColors =
+    {
+        Define.COLOR_LEVEL1, Define.COLOR_LEVEL2, Define.COLOR_LEVEL3, Define.COLOR_LEVEL4, Define.COLOR_LEVEL5,
+        Define.COLOR_LEVEL6, Define.COLOR_LEVEL7, Define.COLOR_LEVEL8, Define.COLOR_LEVEL9, Define.COLOR_LEVEL10,
+    };
+    static Color[] _damageLevelColors =
+    {
+        Define.COLOR_D_LEVEL1, Define.COLOR_D_LEVEL2, Define.COLOR_D_LEVEL3, Define.COLOR_D_LEVEL4, Define.COLOR_D_LEVEL5,
+        Define.COLOR_D_LEVEL6, Define.COLOR_D_LEVEL7, Define.COLOR_D_LEVEL8, Define.COLOR_D_LEVEL9, Define.COLOR_D_LEVEL10,
+    };
 
     // 팝업 뒤에 까는 막
     public static void AddLockBack(GameObject goPopup)
@@ -121,27 +129,11 @@ public static class gameutil
 
     public static Color GetLevelColor(int level)
     {
-        if (_levelColors == null)
-        {
-            _levelColors = new Color[]
-            {
-                Define.COLOR_LEVEL1, Define.COLOR_LEVEL2, Define.COLOR_LEVEL3, Define.COLOR_LEVEL4, Define.COLOR_LEVEL5,
-                Define.COLOR_LEVEL6, Define.COLOR_LEVEL7, Define.COLOR_LEVEL8, Define.COLOR_LEVEL9, Define.COLOR_LEVEL10,
-            };
-        }
         return _levelColors[GetColorIndex(level)];
     }
 
     public static Color GetDamageLevelColor(int level)
     {
-        if (_damageLevelColors == null)
-        {
-            _damageLevelColors = new Color[]
-            {
-                Define.COLOR_D_LEVEL1, Define.COLOR_D_LEVEL2, Define.COLOR_D_LEVEL3, Define.COLOR_D_LEVEL4, Define.COLOR_D_LEVEL5,
-                Define.COLOR_D_LEVEL6, Define.COLOR_D_LEVEL7, Define.COLOR_D_LEVEL8, Define.COLOR_D_LEVEL9, Define.COLOR_D_LEVEL10,
-            };
-        }
         return _damageLevelColors[GetColorIndex(level)];
     }
 
@@ -211,7 +203,7 @@ public static class gameutil
         List<User_Artifact> lstUser = GameGlobal.Instance._ingameData._lstUserArtifact;
         foreach (KeyValuePair<int, ArtifactInfo> kv in DataManager.Instance._dicArtifactInfo)
         {
-            if ((kv.Key >= Define.ARTIFACT_HIGH_ID) != isLegend)
+            if (ArtifactHelper.IsLegend(kv.Key) != isLegend)
             {
                 continue;
             }
