@@ -11,7 +11,9 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float time => (float)timeD;
         public static float realtimeSinceStartup => (float)realD;
-        public static float timeScale { get; set; } = 1f;
+        static float scale = 1f;
+        //Unity ignores a negative time scale and keeps the old one
+        public static float timeScale { get => scale; set { if (value >= 0f) scale = value; } }
         public static int frameCount { get; internal set; }
 
         internal static void Reset()

@@ -38,4 +38,27 @@ public class SaveTests
         Assert.Equal(board, host.Screen().Split('\n').Last().Split('|')[0]);
         Assert.Contains(host._gameScene._map._lstBlock, x => x._unit != null && x._unit._level == 2);
     }
+
+    [Fact]
+    public void AFeverSkillPlayingWhenSavedMergesAfterTheContinueAtItsLevelsSpeed()
+    {
+        Host host = Scene.Start();
+        Scene.Data._curUnitSpawnDuration = 1000f;
+        Scene.Data._curStage = 3;
+        Scene.Data._curRound = DataManager.Instance._stageDesiginInfo.bossStageDuration;
+        host._gameScene.ToNextRound();
+        ActiveSkill fever = Scene.Data._lstActiveSkill.Find(x => x._info.type == ACTIVE_SKILL_TYPE.FEVER_TIME);
+        Scene.Data._gold = 1000;
+        host._gameScene.UpgradeActiveSkill(fever._id);
+        host._gameScene.UpgradeActiveSkill(fever._id);
+        host._gameScene.SpawnNewUnit();
+        host._gameScene.SpawnNewUnit();
+        host.Click("skill" + (Scene.Data._lstActiveSkill.IndexOf(fever) + 1) + "/icon_bg");
+        host.Quit();
+
+        host = Scene.Start(false);
+        Assert.Contains("skill" + (Scene.Data._lstActiveSkill.FindIndex(x => x._id == fever._id) + 1) + "/progress_active", host.Screen());
+        host.Wait(0.8f);
+        Assert.Matches(@"board: \d+:2 \|", host.Screen());
+    }
 }

@@ -82,4 +82,13 @@ public class SkillTests
         host.Frame();
         Assert.DoesNotContain("btn_artifact/disable", host.Screen());
     }
+
+    [Fact]
+    public void ARebirthEndsThePlayingSkillAndItsBuff()
+    {
+        Host host = Scene.Start();
+        host.Click("skill1/icon_bg");
+        host.Click("debug/AnchorTop/btns/btn1");
+        Assert.DoesNotContain("UI_AdjustedBuff", host.Screen());
+    }
 }

@@ -58,6 +58,9 @@ public class GameScene : MonoBehaviour
         _map = util.GetOrAddComponent<Map>(gameObject, "map");
         _map.LoadMap(DataManager.Instance._dicMapInfo[1]);
 
+        EH.ON_ACTIVE_SKILL_STATE_CHANGED -= ON_ACTIVE_SKILL_STATE_CHANGED;
+        EH.ON_ACTIVE_SKILL_STATE_CHANGED += ON_ACTIVE_SKILL_STATE_CHANGED;
+
         _ui = util.GetOrAddComponent<UI_GameScene>(gameObject, "UI");
         _ui.Initialize(this);
 
@@ -71,8 +74,6 @@ public class GameScene : MonoBehaviour
             }
         }
 
-        EH.ON_ACTIVE_SKILL_STATE_CHANGED -= ON_ACTIVE_SKILL_STATE_CHANGED;
-        EH.ON_ACTIVE_SKILL_STATE_CHANGED += ON_ACTIVE_SKILL_STATE_CHANGED;
         EH.ON_CLCIK_BUFF_STATE_CHANGED -= ON_CLCIK_BUFF_STATE_CHANGED;
         EH.ON_CLCIK_BUFF_STATE_CHANGED += ON_CLCIK_BUFF_STATE_CHANGED;
 
@@ -397,6 +398,21 @@ public class GameScene : MonoBehaviour
             && (x.info.type == CLICK_BUFF_TYPE.FEVER_TIME || x.info.type == CLICK_BUFF_TYPE.FUSION));
     }
 
+    //피버 스킬이나 피버 클릭버프의 배속 (합체 버프와 디버그는 1배)
+    float GetAutoDragSpeed()
+    {
+        float speed = 1f;
+        foreach (ActiveSkill skill in _ingameData._lstActiveSkill.FindAll(x => x._state == ActiveSkill.STATE.PLAYING && x._info.type == ACTIVE_SKILL_TYPE.FEVER_TIME))
+        {
+            speed = Mathf.Max(speed, skill._value);
+        }
+        foreach (UserClickBuffInfo info in ClickBuffManager.Instance._lstUserClickBuffInfo.FindAll(x => x.state == USER_CLICK_BUFF_STATE.ON_BUFF && x.info.type == CLICK_BUFF_TYPE.FEVER_TIME))
+        {
+            speed = Mathf.Max(speed, ClickBuffManager.Instance.GetValue(info.info));
+        }
+        return speed;
+    }
+
     void ON_ACTIVE_SKILL_STATE_CHANGED(ActiveSkill skill)
     {
         if (skill._info.type == ACTIVE_SKILL_TYPE.FEVER_TIME && skill._state == ActiveSkill.STATE.PLAYING)
@@ -425,7 +441,7 @@ public class GameScene : MonoBehaviour
         }
 
         _autoDragElapsed += Time.deltaTime;
-        if (_autoDragElapsed < AUTO_DRAG_DELAY)
+        if (_autoDragElapsed < AUTO_DRAG_DELAY / GetAutoDragSpeed())
         {
             return;
         }
@@ -601,6 +617,13 @@ public class GameScene : MonoBehaviour
             {
                 unit._block.SetUnit(null);
                 unit.SetState(Unit.STATE.NONE);
+            }
+        }
+        foreach (ActiveSkill skill in _ingameData._lstActiveSkill)
+        {
+            if (skill._state == ActiveSkill.STATE.PLAYING)
+            {
+                skill.SetState(ActiveSkill.STATE.NONE);
             }
         }
         foreach (UserClickBuffInfo info in ClickBuffManager.Instance._lstUserClickBuffInfo.ToArray())

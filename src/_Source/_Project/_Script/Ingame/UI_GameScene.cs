@@ -88,8 +88,6 @@ public class UI_GameScene : MonoBehaviour
             _lstClickBuff.Add(uiClickBuff);
         }
 
-        InitializeCoolTime();
-
         EH.ON_GOLD_GAIN -= ON_GOLD_GAIN;
         EH.ON_GOLD_GAIN += ON_GOLD_GAIN;
         EH.ON_STAGE_CLEAR -= ON_STAGE_CLEAR;
@@ -101,6 +99,7 @@ public class UI_GameScene : MonoBehaviour
         EH.ON_CLCIK_BUFF_STATE_CHANGED -= ON_CLCIK_BUFF_STATE_CHANGED;
         EH.ON_CLCIK_BUFF_STATE_CHANGED += ON_CLCIK_BUFF_STATE_CHANGED;
 
+        InitializeCoolTime();
         RefreshWallet();
     }
 
@@ -125,7 +124,7 @@ public class UI_GameScene : MonoBehaviour
             else
             {
                 _lstCoolTime[i].InitializeByContinueGame(lstSkill[i]);
-                ON_ACTIVE_SKILL_STATE_CHANGED(lstSkill[i]);
+                EH.Send(EH.ON_ACTIVE_SKILL_STATE_CHANGED, lstSkill[i]);
             }
         }
     }
