@@ -14,13 +14,7 @@ namespace UnityEngine.Advertisements
     {
         static bool ready;
         static ShowResult result = ShowResult.Failed;
-        public static bool isInitialized { get; private set; }
-        public static void Initialize(string gameId, bool testMode = false) => isInitialized = true;
-        public static bool IsReady() => ready;
         public static bool IsReady(string placementId) => ready;
-        public static void Show() => Show(null, null);
-        public static void Show(string placementId) => Show(placementId, null);
-        public static void Show(ShowOptions options) => Show(null, options);
         public static void Show(string placementId, ShowOptions options) => options?.resultCallback?.Invoke(ready ? result : ShowResult.Failed);
 
         public static void SetTestState(bool ready, ShowResult result)
@@ -29,6 +23,6 @@ namespace UnityEngine.Advertisements
             Advertisement.result = result;
         }
 
-        internal static void Reset() { SetTestState(false, ShowResult.Failed); isInitialized = false; }
+        internal static void Reset() => SetTestState(false, ShowResult.Failed);
     }
 }

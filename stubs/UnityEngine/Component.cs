@@ -31,8 +31,6 @@ namespace UnityEngine
             set { if (_enabled == value) return; _enabled = value; Sync(); }
         }
 
-        public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
-
         internal MethodInfo Method(int which)
         {
             var t = GetType();
@@ -109,11 +107,6 @@ namespace UnityEngine
             foreach (var c in routines.ToArray()) if (c.root == routine) c.Stop();
         }
 
-        public void StopCoroutine(Coroutine c)
-        {
-            if (c != null && c.owner == this) c.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var c in routines.ToArray()) c.Stop();
@@ -151,7 +144,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _: return Time.timeD >= resumeAt - 1e-5;
                 case WaitUntil w: return w.predicate();
-                case WaitWhile w: return !w.predicate();
                 case Coroutine c: return c.done;
                 default: return true;
             }
@@ -191,11 +183,5 @@ namespace UnityEngine
     {
         internal readonly Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
-    }
-
-    public sealed class WaitWhile
-    {
-        internal readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) => this.predicate = predicate;
     }
 }

@@ -13,23 +13,12 @@ namespace UnityEngine
     public class LineRenderer : Component
     {
         public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
     }
 
     public class Camera : Behaviour
     {
         public Vector3 ScreenToWorldPoint(Vector3 position) => position;
         public Vector3 WorldToScreenPoint(Vector3 position) => position;
-
-        public static Camera main
-        {
-            get
-            {
-                foreach (var go in EngineLoop.objects)
-                    if (!go.destroyed && go.activeInHierarchy && go.GetComponent<Camera>() is Camera c && c.enabled) return c;
-                return null;
-            }
-        }
     }
 
     public class AudioSource : Behaviour
@@ -37,7 +26,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
@@ -56,7 +44,6 @@ namespace UnityEngine
         public AnimationClip clip { get; internal set; }
         public string name => clip.name;
         public float length => clip.length;
-        public float speed { get; set; } = 1f;
     }
 
     public class Animation : Behaviour
@@ -93,19 +80,8 @@ namespace UnityEngine
         }
 
         public void Stop() => playing = null;
-        public void Stop(string name) { if (playing != null && playing.name == name) playing = null; }
         public bool isPlaying => playing != null && (wrapMode == WrapMode.Loop || Time.time < startTime + playing.length);
-        public bool IsPlaying(string name) => isPlaying && playing.name == name;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) => this.header = header; }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) => m_Type0 = requiredComponent;
-    }
 }

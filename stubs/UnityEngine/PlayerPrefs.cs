@@ -63,11 +63,9 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => D.ints.TryGetValue(key, out var v) ? v : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => D.floats.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => D.strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => D.ints.ContainsKey(key) || D.floats.ContainsKey(key) || D.strings.ContainsKey(key);
         public static void SetInt(string key, int value) { Remove(key); D.ints[key] = value; Save(); }
         public static void SetFloat(string key, float value) { Remove(key); D.floats[key] = value; Save(); }
         public static void SetString(string key, string value) { Remove(key); D.strings[key] = value; Save(); }
-        public static void DeleteKey(string key) { Remove(key); Save(); }
         public static void DeleteAll() { data = new Data(); Save(); }
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(D, options));
 

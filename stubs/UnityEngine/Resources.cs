@@ -6,9 +6,7 @@ using System.IO;
 namespace UnityEngine
 {
     public class Sprite : Object { }
-    public class AudioClip : Object { public float length => 0f; }
-    public class Texture : Object { }
-    public class Texture2D : Texture { }
+    public class AudioClip : Object { }
 
     public class TextAsset : Object
     {
@@ -28,7 +26,7 @@ namespace UnityEngine
 
         public static Object Load(string path, Type type)
         {
-            if (type == typeof(Sprite) || type == typeof(AudioClip) || type == typeof(Texture) || type == typeof(Texture2D))
+            if (type == typeof(Sprite) || type == typeof(AudioClip))
             {
                 var o = (Object)Activator.CreateInstance(type);
                 o.name = Path.GetFileNameWithoutExtension(path);

@@ -22,31 +22,20 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Backspace }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
-        static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
+        static readonly bool[] held = new bool[3];
         public static Vector3 mousePosition { get; set; }
         public static bool GetMouseButton(int button) => held[button];
-        public static bool GetMouseButtonDown(int button) => down[button];
-        public static bool GetMouseButtonUp(int button) => up[button];
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static void PressKey(KeyCode key) => keys.Add(key);
 
-        public static void SetMouseButton(int button, bool isDown)
-        {
-            if (held[button] == isDown) return;
-            held[button] = isDown;
-            if (isDown) down[button] = true; else up[button] = true;
-        }
+        public static void SetMouseButton(int button, bool isDown) => held[button] = isDown;
 
-        internal static void EndFrame()
-        {
-            keys.Clear();
-            Array.Clear(down); Array.Clear(up);
-        }
+        internal static void EndFrame() => keys.Clear();
 
         internal static void Reset()
         {
@@ -60,9 +49,6 @@ namespace UnityEngine
     {
         static bool Verbose => Environment.GetEnvironmentVariable("QQDEFENSE_LOG") == "1";
         public static void Log(object message) { if (Verbose) Console.WriteLine(message); }
-        public static void LogWarning(object message) { if (Verbose) Console.WriteLine(message); }
         public static void LogError(object message) => Console.Error.WriteLine(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
     }
 }

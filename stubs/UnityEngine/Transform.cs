@@ -10,7 +10,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get; set; }
         public Vector3 localEulerAngles { get; set; }
-        public Vector3 eulerAngles { get => localEulerAngles; set => localEulerAngles = value; }
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 position
