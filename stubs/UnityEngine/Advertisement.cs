@@ -1,4 +1,4 @@
-// Stand-in for the Unity Ads service: no ads are ever ready unless a test sets them up with SetTestState.
+// Stand-in for the Unity Ads service: no ads are ever ready unless a test sets them up with SetTestState; a shown ad is printed.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -15,7 +15,11 @@ namespace UnityEngine.Advertisements
         static bool ready;
         static ShowResult result = ShowResult.Failed;
         public static bool IsReady(string placementId) => ready;
-        public static void Show(string placementId, ShowOptions options) => options?.resultCallback?.Invoke(ready ? result : ShowResult.Failed);
+        public static void Show(string placementId, ShowOptions options)
+        {
+            if (ready) Console.WriteLine("[Ad] " + placementId);
+            options?.resultCallback?.Invoke(ready ? result : ShowResult.Failed);
+        }
 
         public static void SetTestState(bool ready, ShowResult result)
         {

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -22,7 +23,8 @@ public class AchivementTests
         Assert.Same(goal, completed);
         Assert.Contains("Popup_AchivementAlram/AnchorTop/pivot/Sprite/Sprite/label = " + StringManager.Instance.GetAchivementDesc(kill.id, 1), host.Screen());
 
-        EH.Send(EH.ON_UNIT_FUSION, (Unit)null);
+        Block[] full = host._gameScene._map._lstBlock.Where(x => x._unit != null).ToArray();
+        host.Drag(full[0]._index, full.First(x => x != full[0] && x._unit._level == full[0]._unit._level)._index);
         Assert.Equal(1, AchivementHelper.GetUserAchivementInfo(ACHIVEMENT_TYPE.UNIT_FUSION).value);
     }
 
@@ -43,6 +45,7 @@ public class AchivementTests
         Assert.Contains("POPUP_AchivementReward/icon/label = " + goal.rewardCash, host.Screen());
         Assert.Contains("item0/level/value = " + goal.value + "/" + DataManager.Instance.GetAchivementLevelInfo(kill.id, 2).value, host.Screen());
 
+        host.Click("POPUP_AchivementReward/btn_ok");
         host.Click("item0/btn_reward");
         Assert.Equal(goal.rewardCash, Scene.Data._cash);
         Assert.False(AchivementHelper.CanGetReward(kill));

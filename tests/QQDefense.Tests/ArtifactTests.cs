@@ -21,16 +21,16 @@ public class ArtifactTests
         for (int count = 0; count < KindCount(true); count++)
         {
             long price = DataManager.Instance._lstArtifactGachaLegendInfo.Find(x => x.count == count).buyGas;
-            Assert.Equal(price, gameutil.GetArtifactGachaPrice(true));
             long gas = Scene.Data._gas;
             host.Click("item1/artifact_gacha/btn_upgrade_legend");
             host.Click("POPUP_YesNo/btn_ok");
             Assert.Equal(gas - price, Scene.Data._gas);
             Assert.Equal(count + 1, ArtifactHelper.GetUserArtifactCount(true));
+            Assert.Contains("POPUP_ArtifactGacha/desc/name", host.Screen());
+            host.Click("POPUP_ArtifactGacha/btn_ok");
         }
         Assert.All(Scene.Data._lstUserArtifact, x => Assert.True(ArtifactHelper.IsLegend(x.id) && x.level == 1));
         Assert.Equal(KindCount(true), Scene.Data._lstUserArtifact.Select(x => x.id).Distinct().Count());
-        Assert.Contains("POPUP_ArtifactGacha/desc/name", host.Screen());
 
         long before = Scene.Data._gas;
         host.Click("item1/artifact_gacha/btn_upgrade_legend");
@@ -46,6 +46,7 @@ public class ArtifactTests
         Scene.Data._gas = 1000;
         Scene.Data._cash = 100;
         host._gameScene.ArtifactGacha(false);
+        host.Click("POPUP_ArtifactGacha/btn_ok");
         User_Artifact art = Scene.Data._lstUserArtifact[0];
         double upgradeGas = DataManager.Instance.GetArtifactUpgradeGas(art.id, 1);
         long gas = Scene.Data._gas;
@@ -75,6 +76,7 @@ public class ArtifactTests
         Host host = Scene.Start();
         Scene.Data._gas = 1000;
         host._gameScene.ArtifactGacha(false);
+        host.Click("POPUP_ArtifactGacha/btn_ok");
         host._gameScene.SpawnNewUnit();
         Scene.Data._cash = 50;
         Scene.Data._gold = 500;

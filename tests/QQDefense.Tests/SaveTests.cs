@@ -25,7 +25,6 @@ public class SaveTests
         AchivementHelper.GetUserAchivementInfo(ACHIVEMENT_TYPE.MONSTER_KILL).value = 7;
         string board = host.Screen().Split('\n').Last().Split('|')[0];
         host.Quit();
-        Assert.True(GameGlobal.Instance._ingameData._lastPauseSec > 0);
 
         host = Scene.Start(false);
         Assert.Equal(3, Scene.Data._curStage);

@@ -11,7 +11,7 @@ public static class Scene
 {
     public static List<string> _printed = new List<string>();
 
-    public static Host Start(bool newSaveFolder = true, bool skipTutorials = true)
+    public static Host Start(bool newSaveFolder = true, bool skipTutorials = true, string crossPromotionButton = "btn_cancel")
     {
         if (newSaveFolder)
         {
@@ -31,7 +31,7 @@ public static class Scene
         host.Start(1234);
         _printed = new List<string>();
         host._print = _printed.Add;
-        host.Click("btn_cancel");
+        host.Click(crossPromotionButton);
         return host;
     }
 

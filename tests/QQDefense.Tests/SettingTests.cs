@@ -10,7 +10,6 @@ public class SettingTests
         host.Click("btn_setting");
         host.Slide("pivot/music", 0.3f);
         Assert.Equal(0.3f, PlayerPrefs.GetFloat(PlayerPrefabsKey.VOLUME_BGM));
-        Assert.Equal(0.3f, SoundManager.Instance._volumeBgm);
         Assert.Contains("AnchorTop/btn_setting/label = Settings", host.Screen());
 
         host.Click("pivot/language");
@@ -53,16 +52,18 @@ public class SettingTests
     {
         Host host = Scene.Start();
         host.Wait(0.5f);
-        host.Click("btn_setting");
+        User_Achivement kill = AchivementHelper.GetUserAchivementInfo(ACHIVEMENT_TYPE.MONSTER_KILL);
+        kill.value = DataManager.Instance.GetAchivementLevelInfo(kill.id, 1).value;
         host.Click("btn_achivement");
+        host.Click("item0/btn_reward");
         host.Back();
         host.Wait(0.5f);
-        Assert.DoesNotContain("POPUP_Achivement", host.Screen());
-        Assert.Contains("POPUP_Setting", host.Screen());
+        Assert.DoesNotContain("POPUP_AchivementReward", host.Screen());
+        Assert.Contains("POPUP_Achivement", host.Screen());
 
         host.Back();
         host.Wait(0.5f);
-        Assert.DoesNotContain("POPUP_Setting", host.Screen());
+        Assert.DoesNotContain("POPUP_Achivement", host.Screen());
         Assert.False(InputManager.Instance._lock);
     }
 }

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -95,5 +97,26 @@ public class ShopTests
         Assert.Equal(USER_CLICK_BUFF_STATE.ON_BUFF, buff.state);
         host.Wait(2f);
         Assert.Equal(gold, Scene.Data._gold, 5);
+    }
+
+    [Fact]
+    public void AClickPastTheStageLimitAndTheDelayShowsAnInterstitialTwoSecondsLater()
+    {
+        Host host = Scene.Start();
+        StageDesignInfo design = DataManager.Instance._stageDesiginInfo;
+        design.interstitialAchivementProb = 100;
+        Scene.Data._curStage = design.interstitialStageLimit;
+        GameGlobal.Instance._onApplicationPauseFalseTime -= design.interstitialDelay;
+        Advertisement.SetTestState(true, ShowResult.Finished);
+        TextWriter stdout = Console.Out;
+        StringWriter console = new StringWriter();
+        Console.SetOut(console);
+        host.Click("btn_achivement");
+        host.Wait(1.9f);
+        string before = console.ToString();
+        host.Wait(0.2f);
+        Console.SetOut(stdout);
+        Assert.DoesNotContain("[Ad] ", before);
+        Assert.Contains("[Ad] video", console.ToString());
     }
 }

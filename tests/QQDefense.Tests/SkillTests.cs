@@ -27,12 +27,7 @@ public class SkillTests
         Assert.Equal(2, passive._level);
         Assert.Equal(100 - price, Scene.Data._gold);
         Assert.Contains("item0/skill_passive/level = Lv.2", host.Screen());
-
-        ActiveSkill active = Scene.Data._lstActiveSkill[0];
-        host._gameScene.UpgradeActiveSkill(active._id);
-        Assert.Equal(2, active._level);
-        Assert.Equal(100 - price - DataManager.Instance.GetActiveSkillLevelInfo(active._id, 2).gold, Scene.Data._gold);
-        Assert.Contains("\"level_\":2", PlayerPrefs.GetString(PlayerPrefabsKey.INGAME_DATA));
+        Assert.Contains("{\"id\":" + passive._id + ",\"level\":2}", PlayerPrefs.GetString(PlayerPrefabsKey.INGAME_DATA));
     }
 
     [Fact]

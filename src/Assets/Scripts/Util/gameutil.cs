@@ -114,12 +114,7 @@ public static class gameutil
 
     public static string GetCrossPromotionURL()
     {
-        CrossPromotionInfo info = GameGlobal.Instance._crossPromotionInfo;
-        if (info == null || string.IsNullOrEmpty(info.downloadUrl))
-        {
-            return GetMarketURL();
-        }
-        return info.downloadUrl;
+        return GameGlobal.Instance._crossPromotionInfo.downloadUrl;
     }
 
     public static string GetMarketURL()

@@ -15,10 +15,6 @@ public class BackButtonController : MonoBehaviour
 
     public static void Add(GameObject goBtn, UIEventListener.VoidDelegate cb)
     {
-        if (goBtn == null)
-        {
-            return;
-        }
         if (_instance == null)
         {
             GameObject go = new GameObject("BackButtonController");

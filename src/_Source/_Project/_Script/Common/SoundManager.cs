@@ -20,8 +20,8 @@ public class SoundManager : MonoBehaviour
     AudioSource _bgm;
     AudioSource _sound;
 
-    public float _volume { get; private set; }
-    public float _volumeBgm { get; private set; }
+    float _volume;
+    float _volumeBgm;
 
     void Init()
     {
@@ -37,27 +37,15 @@ public class SoundManager : MonoBehaviour
 
     public void PlayBgm(string path)
     {
-        AudioClip clip = ResourceManager.Load<AudioClip>(path);
-        if (clip == null)
-        {
-            WTLog.LogError("SoundManager.PlayBgm failed:" + path);
-            return;
-        }
         _bgm.Stop();
-        _bgm.clip = clip;
+        _bgm.clip = ResourceManager.Load<AudioClip>(path);
         _bgm.loop = true;
         _bgm.Play();
     }
 
     public void PlaySound(string path)
     {
-        AudioClip clip = ResourceManager.Load<AudioClip>(path);
-        if (clip == null)
-        {
-            WTLog.LogError("SoundManager.PlaySound failed:" + path);
-            return;
-        }
-        _sound.PlayOneShot(clip, 1f);
+        _sound.PlayOneShot(ResourceManager.Load<AudioClip>(path), 1f);
     }
 
     public void SetVolume(float volume)

@@ -58,25 +58,12 @@ public class StringManager
 
         foreach (StringInfo info in WTJson.FromJsonList<StringInfo>(asset.text))
         {
-            if (string.IsNullOrEmpty(info.key))
-            {
-                continue;
-            }
-            string s = _langType == LANG_TYPE.KR ? info.kr : info.en;
-            if (string.IsNullOrEmpty(s))
-            {
-                s = info.en ?? string.Empty;
-            }
-            _dic[info.key] = s;
+            _dic[info.key] = _langType == LANG_TYPE.KR ? info.kr : info.en;
         }
     }
 
     public string Get(string key, params object[] args)
     {
-        if (string.IsNullOrEmpty(key))
-        {
-            return string.Empty;
-        }
         if (_loaded == false || _loadedLangType != _langType)
         {
             Load(false);
@@ -89,14 +76,7 @@ public class StringManager
         }
         if (args != null && args.Length > 0)
         {
-            try
-            {
-                s = string.Format(CultureInfo.InvariantCulture, s, args);
-            }
-            catch (FormatException)
-            {
-                WTLog.LogError("StringManager.Get format failed:" + key);
-            }
+            s = string.Format(CultureInfo.InvariantCulture, s, args);
         }
         return s;
     }
@@ -129,10 +109,6 @@ public class StringManager
     {
         ArtifactInfo info = DataManager.Instance.GetArtifactInfo(id);
         ArtifactLevelInfo levelInfo = DataManager.Instance.GetArtifactLevelInfo(id, level);
-        if (info == null || levelInfo == null)
-        {
-            return string.Empty;
-        }
 
         // 액티브 스킬 유물이면 스킬 이름
         string skillName = string.Empty;
@@ -148,16 +124,8 @@ public class StringManager
 
     public string GetAchivementDesc(int id, int level)
     {
-        AchivementInfo info;
-        if (DataManager.Instance._dicAchivementInfo.TryGetValue(id, out info) == false)
-        {
-            return string.Empty;
-        }
+        AchivementInfo info = DataManager.Instance._dicAchivementInfo[id];
         AchivementLevelInfo levelInfo = DataManager.Instance.GetAchivementLevelInfo(id, level);
-        if (levelInfo == null)
-        {
-            return string.Empty;
-        }
         return Get(info.desc, gameutil.GetNumberString(levelInfo.value));
     }
 

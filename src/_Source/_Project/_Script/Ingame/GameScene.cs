@@ -558,12 +558,6 @@ public class GameScene : MonoBehaviour
 
     public void ArtifactGacha(bool isLegend)
     {
-        if (gameutil.HasAllArtifact(isLegend))
-        {
-            PopupManager.ShowToastID("notice_max_artifact");
-            return;
-        }
-
         if (Pay(ITEM_TYPE.GAS, gameutil.GetArtifactGachaPrice(isLegend)) == false)
         {
             return;
