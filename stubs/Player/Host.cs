@@ -1,5 +1,5 @@
 // Stand-in for the Unity player (the host program): it plays Unity's part for the game's one scene.
-// It makes the scene's root object with IngameMain, runs the engine stand-in's frame loop at a fixed
+// It makes the scene's camera and root object with IngameMain, runs the engine stand-in's frame loop at a fixed
 // step and carries out typed commands (wait, click, drag, slide, back, screen, quit).
 using System;
 using System.Collections.Generic;
@@ -21,6 +21,7 @@ public class Host
     {
         EngineLoop.Reset();
         UnityEngine.Random.InitState(seed);
+        new GameObject("Main Camera").AddComponent<Camera>();
         _root = new GameObject("IngameMain");
         _root.AddComponent<IngameMain>();
         Frame();

@@ -17,6 +17,8 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
+        // Unity's is the enabled camera tagged MainCamera; here, the first enabled camera of the scene.
+        public static Camera main => (Camera)EngineLoop.behaviours.Find(b => b is Camera && b.live && !b.destroyed);
         public Vector3 ScreenToWorldPoint(Vector3 position) => position;
         public Vector3 WorldToScreenPoint(Vector3 position) => position;
     }

@@ -23,6 +23,10 @@ public class AchivementTests
         Assert.Same(goal, completed);
         Assert.Contains("Popup_AchivementAlram/AnchorTop/pivot/Sprite/Sprite/label = " + StringManager.Instance.GetAchivementDesc(kill.id, 1), host.Screen());
 
+        AchivementLevelInfo goal2 = DataManager.Instance.GetAchivementLevelInfo(kill.id, 2);
+        kill.value = goal2.value + 1;
+        Assert.Same(goal2, completed);
+
         Block[] full = host._gameScene._map._lstBlock.Where(x => x._unit != null).ToArray();
         host.Drag(full[0]._index, full.First(x => x != full[0] && x._unit._level == full[0]._unit._level)._index);
         Assert.Equal(1, AchivementHelper.GetUserAchivementInfo(ACHIVEMENT_TYPE.UNIT_FUSION).value);

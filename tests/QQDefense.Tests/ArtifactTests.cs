@@ -36,6 +36,8 @@ public class ArtifactTests
         host.Click("item1/artifact_gacha/btn_upgrade_legend");
         Assert.Contains("[toast] " + StringManager.Instance.Get("notice_max_artifact"), Scene._printed);
         Assert.Equal(before, Scene.Data._gas);
+        host._gameScene.ArtifactGacha(true);
+        Assert.Equal(before, Scene.Data._gas);
         Assert.Equal(0, ArtifactHelper.GetUserArtifactCount(false));
     }
 
@@ -68,6 +70,15 @@ public class ArtifactTests
         Assert.Equal(gas + refund, Scene.Data._gas);
         Assert.Equal(100 - DataManager.Instance._lstArtifactSellInfo[0].resetCash, Scene.Data._cash);
         Assert.Empty(Scene.Data._lstUserArtifact);
+
+        DataManager.Instance._lstArtifactGachaInfo.RemoveAt(0);
+        host._gameScene.ArtifactGacha(false);
+        host.Click("POPUP_ArtifactGacha/btn_ok");
+        gas = Scene.Data._gas;
+        host.Click("menu/List/pivot/ScrollView/grid/item2");
+        host.Click("bg_recell/btn_recell");
+        host.Click("POPUP_YesNo/btn_ok");
+        Assert.Equal(gas + DataManager.Instance._lstArtifactGachaInfo[^1].buyGas, Scene.Data._gas);
     }
 
     [Fact]

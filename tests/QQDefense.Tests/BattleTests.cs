@@ -19,6 +19,7 @@ public class BattleTests
         Assert.True(Scene.Data._gold > 0);
         Assert.True(Scene.Data._curRound > 1);
         Assert.Contains("AnchorTop/gold/label = " + gameutil.GetNumberString(Scene.Data._gold), host.Screen());
+        Enemy[] stage1 = host._gameScene._lstEnemy.Where(x => x._isMimic == false).ToArray();
 
         for (int i = 0; i < 120 && clearedStage == 0; i++)
         {
@@ -27,6 +28,8 @@ public class BattleTests
         Assert.Equal(2, clearedStage);
         Assert.Equal(1, Scene.Data._curRound);
         Assert.Contains("\"_curStage\":2", PlayerPrefs.GetString(PlayerPrefabsKey.INGAME_DATA));
+        host.Wait(3f);
+        Assert.DoesNotContain(host._gameScene._lstEnemy, x => host._gameScene.IsAlive(x) && stage1.Contains(x));
     }
 
     [Fact]

@@ -76,6 +76,10 @@ public class SkillTests
         host._gameScene.Rebirth(true);
         host.Frame();
         Assert.DoesNotContain("btn_artifact/disable", host.Screen());
+
+        Scene.Data._curStage = DataManager.Instance._dicArtifactStageInfo.Values.ElementAt(1).stage - 1;
+        ClearStage(host);
+        Assert.Contains("menu/tab/btn_artifact/new", host.Screen());
     }
 
     [Fact]

@@ -130,6 +130,7 @@ public class User_Achivement
         get { return value_; }
         set
         {
+            double oldValue = value_;
             value_ = value;
             EH.Send<User_Achivement>(EH.ON_ACHIVEMENT_VALUE_CHANGED, this);
 
@@ -144,7 +145,7 @@ public class User_Achivement
                     break;
                 }
 
-                if(value_ == info.value)
+                if(oldValue < info.value && value_ >= info.value)
                 {
                     //완료
                     EH.Send(EH.ON_ACHIVEMENT_COMPLETED, info);

@@ -131,7 +131,7 @@ public class UI_Debug : MonoBehaviour
 
 	void OnClick_BtnTop6(GameObject go)
 	{
-		Time.timeScale -= 0.5f;
+		Time.timeScale = Mathf.Max(0f, Time.timeScale - 0.5f);
 		ShowToast("TimeScale:" + Time.timeScale);
 	}
 	void OnClick_BtnTop7(GameObject go)

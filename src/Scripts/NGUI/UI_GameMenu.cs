@@ -96,7 +96,7 @@ public class UI_GameMenu : MonoBehaviour
     {
 
         _c._goNewActive.SetActive(false);
-        _c._goNewPassive.SetActive(true);
+        _c._goNewPassive.SetActive(false);
         _c._goNewArtifact.SetActive(false);
     }
 

@@ -71,7 +71,7 @@ public class UI_Gold : MonoBehaviour
         {
             _elapsed = 0f;
             SetRandomBezierPoint();
-            _tr.position = _bezierP1;
+            _tr.localPosition = _bezierP1;
             enabled = true;
         }
         else if (state == STATE.NONE)

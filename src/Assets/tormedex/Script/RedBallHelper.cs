@@ -38,11 +38,13 @@ public static class RedBallHelper
 					break;
 				}
 			}
-			var t = DataManager.Instance._dicArtifactStageInfo.GetEnumerator();
-			t.MoveNext();
-			if (t.Current.Value.stage == GameGlobal.Instance._ingameData._curStage)
+			foreach (KeyValuePair<int, ArtifactStageInfo> artifactStageInfo in DataManager.Instance._dicArtifactStageInfo)
 			{
-				RedBallHelper.SetActiveRedBall(TYPE.ARTIFACT, true);
+				if (artifactStageInfo.Value.stage == GameGlobal.Instance._ingameData._curStage)
+				{
+					RedBallHelper.SetActiveRedBall(TYPE.ARTIFACT, true);
+					break;
+				}
 			}
 		};
 	}

@@ -11,7 +11,7 @@ public class InputManager : MonoBehaviour
             {
                 GameObject go = new GameObject("InputManager");
                 _instance = go.AddComponent<InputManager>();
-                _instance._camera = go.AddComponent<Camera>();
+                _instance._camera = Camera.main;
             }
             return _instance;
         }

@@ -213,7 +213,8 @@ public class GameScene : MonoBehaviour
     void SpawnEnemy(WillSpawnEnemyInfo info)
     {
         int enemyStage = StageHelper.GetEnemyStage(_ingameData._curStage);
-        Enemy enemy = _lstEnemy.Find(x => x._state == Enemy.STATE.NONE && x._isBoss == info._isBoss && x._isMimic == info._isMimic);
+        EnemyInfo enemyInfo = info._isBoss ? DataManager.Instance._dicEnemyBossInfo[enemyStage] : info._isMimic ? DataManager.Instance._mimicInfo : DataManager.Instance._dicEnemyInfo[enemyStage];
+        Enemy enemy = _lstEnemy.Find(x => x._state == Enemy.STATE.NONE && x._isBoss == info._isBoss && x._isMimic == info._isMimic && x._id == enemyInfo.id);
         if (enemy == null)
         {
             enemy = Enemy.Create(enemyStage, info._isMimic, info._isBoss, _pivotEnemy);
@@ -558,7 +559,7 @@ public class GameScene : MonoBehaviour
 
     public void ArtifactGacha(bool isLegend)
     {
-        if (Pay(ITEM_TYPE.GAS, gameutil.GetArtifactGachaPrice(isLegend)) == false)
+        if (gameutil.HasAllArtifact(isLegend) || Pay(ITEM_TYPE.GAS, gameutil.GetArtifactGachaPrice(isLegend)) == false)
         {
             return;
         }

@@ -97,6 +97,7 @@ public class Popup_ArtifactReSell : PopupBase
         if (artifactGachaInfo == null)
         {
             WTLog.LogError("GetReturnGas failed:" + prevArtifactCount.ToString());
+            artifactGachaInfo = lstArtifactGachaInfo[lstArtifactGachaInfo.Count - 1];
         }
         totalGas += artifactGachaInfo.buyGas;
         return totalGas;
