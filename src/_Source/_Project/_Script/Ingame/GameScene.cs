@@ -213,8 +213,7 @@ public class GameScene : MonoBehaviour
     void SpawnEnemy(WillSpawnEnemyInfo info)
     {
         int enemyStage = StageHelper.GetEnemyStage(_ingameData._curStage);
-        EnemyInfo enemyInfo = info._isBoss ? DataManager.Instance._dicEnemyBossInfo[enemyStage] : info._isMimic ? DataManager.Instance._mimicInfo : DataManager.Instance._dicEnemyInfo[enemyStage];
-        Enemy enemy = _lstEnemy.Find(x => x._state == Enemy.STATE.NONE && x._isBoss == info._isBoss && x._isMimic == info._isMimic && x._id == enemyInfo.id);
+        Enemy enemy = _lstEnemy.Find(x => x._state == Enemy.STATE.NONE && x._isBoss == info._isBoss && x._isMimic == info._isMimic && x._id == x._info.id);
         if (enemy == null)
         {
             enemy = Enemy.Create(enemyStage, info._isMimic, info._isBoss, _pivotEnemy);
