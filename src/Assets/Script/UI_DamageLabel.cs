@@ -11,9 +11,9 @@ public class UI_DamageLabel : MonoBehaviour
 	Vector3 _vecPosBuff = new Vector3(0f, 50f, 0f);
 	public static UI_DamageLabel Create(GameObject goParent)
 	{
-		string name = "Prefab/UI/UI_DamageLabel";
+		string path = "Prefab/UI/UI_DamageLabel";
 		
-		GameObject go = ResourceManager.Instantiate(name, goParent);
+		GameObject go = ResourceManager.Instantiate(path, goParent);
 		UI_DamageLabel instance = go.AddComponent<UI_DamageLabel>();
 		
 		

@@ -97,11 +97,11 @@ public class UI_Debug : MonoBehaviour
 
 	void OnClick_BtnTop2(GameObject go)
 	{
-		AdManager.Instance.ShowAd(AdManager.AD_REWARD_TYPE.CASH_5, (x, y) =>
+		AdManager.Instance.ShowAd(AdManager.AD_REWARD_TYPE.CASH_5, (result, rewardType) =>
 		{
-			if (x == AdManager.AD_SHOW_RESULT.SUCCESS)
+			if (result == AdManager.AD_SHOW_RESULT.SUCCESS)
 			{
-				if (y == AdManager.AD_REWARD_TYPE.CASH_5)
+				if (rewardType == AdManager.AD_REWARD_TYPE.CASH_5)
 				{
 					GameGlobal.Instance._ingameData._cash += 5;
 					GameGlobal.Instance._gameScene._ui.RefreshWallet();

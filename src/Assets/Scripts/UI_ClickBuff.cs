@@ -6,7 +6,7 @@ using UnityEngine;
 public class UI_ClickBuff : MonoBehaviour {
     bool _bindComponent = false;
     public UserClickBuffInfo _userInfo;
-    long _lastSkillUseTicks = 0;
+    long _adStartTicks = 0;
     comp _c = new comp();
     public static UI_ClickBuff Create(GameObject goParent) {
 		string prefabPath = "Prefab/UI/UI_ClickBuff";
@@ -97,7 +97,7 @@ public class UI_ClickBuff : MonoBehaviour {
                     _userInfo.SetState(USER_CLICK_BUFF_STATE.NONE);
                     PlayerPrefs.SetInt(PlayerPrefabsKey.STORE_SCORE, 1);
                     long getCash = 500;
-                    GameGlobal.Instance._ingameData._cash += 500;
+                    GameGlobal.Instance._ingameData._cash += getCash;
                     GameGlobal.Instance._gameScene._ui.RefreshWallet();
                     PopupManager.ShowToastWallet(ITEM_TYPE.CASH, getCash);
 
@@ -122,7 +122,7 @@ public class UI_ClickBuff : MonoBehaviour {
                     popupArg._msg = StringManager.Instance.Get(_userInfo.info.addDesc, _userInfo.info.value);
                 }
                 popupArg._cbYes = () => {
-                    _lastSkillUseTicks = DateTime.UtcNow.Ticks;
+                    _adStartTicks = DateTime.UtcNow.Ticks;
                     AdManager.Instance.ShowAd(AdManager.AD_REWARD_TYPE.NONE, OnAdFinish);
                 };
                 popupArg._cbNo = () => {
@@ -136,7 +136,7 @@ public class UI_ClickBuff : MonoBehaviour {
     }
 
     private void OnAdFinish(AdManager.AD_SHOW_RESULT result, AdManager.AD_REWARD_TYPE rewardType) {
-        long elapsedTime = DateTime.UtcNow.Ticks - _lastSkillUseTicks;
+        long elapsedTime = DateTime.UtcNow.Ticks - _adStartTicks;
         gameutil.AddTicksActiveSkill(elapsedTime);
 
         if (result != AdManager.AD_SHOW_RESULT.SUCCESS) {

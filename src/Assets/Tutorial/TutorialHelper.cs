@@ -8,7 +8,7 @@ public static class TutorialHelper {
         SPAWN_AREA_FULL,
         BOSS_FAIL
     }
-    static Dictionary<TutorialHelper.TYPE, string> _dic = new System.Collections.Generic.Dictionary<TutorialHelper.TYPE, string>();
+    static Dictionary<TYPE, string> _dic = new Dictionary<TYPE, string>();
     public static void Initialize() {
         EH.ON_ENEMY_DIE -= ON_ENEMY_DIE;
         EH.ON_UNIT_SPAWN -= ON_UNIT_SPAWN;
@@ -17,18 +17,18 @@ public static class TutorialHelper {
         EH.ON_ENEMY_DIE += ON_ENEMY_DIE;
         EH.ON_UNIT_SPAWN += ON_UNIT_SPAWN;
         EH.ON_BOOS_FAIL += ON_BOOS_FAIL;
-        _dic[TutorialHelper.TYPE.MENU_DESC] = "Prefab/UI/Tutorial/TUTORIAL_MENU_DESC";
-        _dic[TutorialHelper.TYPE.AREA_DESC] = "Prefab/UI/Tutorial/TUTORIAL_AREA_DESC";
-        _dic[TutorialHelper.TYPE.SPAWN_AREA_FULL] = "Prefab/UI/Tutorial/TUTORIAL_SPAWN_AREA_FULL";
-        _dic[TutorialHelper.TYPE.BOSS_FAIL] = "Prefab/UI/Tutorial/TUTORIAL_BOSS_FAIL";
+        _dic[TYPE.MENU_DESC] = "Prefab/UI/Tutorial/TUTORIAL_MENU_DESC";
+        _dic[TYPE.AREA_DESC] = "Prefab/UI/Tutorial/TUTORIAL_AREA_DESC";
+        _dic[TYPE.SPAWN_AREA_FULL] = "Prefab/UI/Tutorial/TUTORIAL_SPAWN_AREA_FULL";
+        _dic[TYPE.BOSS_FAIL] = "Prefab/UI/Tutorial/TUTORIAL_BOSS_FAIL";
 
     }
 
     public static void ShowTutorial(TYPE type) {
         if (!_dic.ContainsKey(type)) return;
         gameutil.HideAllPopup();
-        GameObject goTutorial = GameGlobal.Instance._gameScene._ui.gameObject;
-        ResourceManager.Instantiate(_dic[type], goTutorial);
+        GameObject goParent = GameGlobal.Instance._gameScene._ui.gameObject;
+        ResourceManager.Instantiate(_dic[type], goParent);
     }
 
     static void ON_ENEMY_DIE(Enemy enemy) {

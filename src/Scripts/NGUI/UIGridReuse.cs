@@ -69,7 +69,7 @@ public class UIGridReuse : MonoBehaviour
             WTLog.LogError("UIGridReuse: no prefab");
             return null;
         }
-        GameObject go = UnityEngine.Object.Instantiate(_Prefab, transform) as GameObject;
+        GameObject go = UnityEngine.Object.Instantiate(_Prefab, transform);
         go.name = name;
         return go;
     }

@@ -110,15 +110,15 @@ public class UI_GameMenu : MonoBehaviour
     public void RefreshLock()
     {
         User_Achivement achivement = AchivementHelper.GetUserAchivementInfo(ACHIVEMENT_TYPE.REBIRTH_COUNT);
-        bool flag = (achivement != null && (int)achivement.value > 0);
+        bool isRebirthed = (achivement != null && (int)achivement.value > 0);
         int activeStage = DataManager.Instance._stageDesiginInfo.activeSkillUnlockStage;
         int passiveStage = DataManager.Instance._stageDesiginInfo.passiveSkillUnlockStage;
         int artifactStage = DataManager.Instance._stageDesiginInfo.artifactUnlockStage;
         int curStage = GameGlobal.Instance._ingameData._curStage;
 
-        _c._goLockPassiveSkill.SetActive(flag == false && curStage < passiveStage);
-        _c._goLockActiveSkill.SetActive(flag == false && curStage < activeStage);
-        _c._goLockArtifact.SetActive(flag == false && curStage < artifactStage);
+        _c._goLockPassiveSkill.SetActive(isRebirthed == false && curStage < passiveStage);
+        _c._goLockActiveSkill.SetActive(isRebirthed == false && curStage < activeStage);
+        _c._goLockArtifact.SetActive(isRebirthed == false && curStage < artifactStage);
 
         if (_c._goLockPassiveSkill.activeSelf)
             _c._wtlLockPassiveSkill.Set(passiveStage);

@@ -33,7 +33,7 @@ public class UI_TutorialTouch : MonoBehaviour {
         }
         else
         {
-            stepGo.gameObject.SetActive(true);
+            stepGo.SetActive(true);
         }
     }
 

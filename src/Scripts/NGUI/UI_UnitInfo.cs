@@ -62,7 +62,7 @@ public class UI_UnitInfo : MonoBehaviour
         _c._lblLevel.color = gameutil.GetLevelColor(_unit._level);
 
         if (_unit._isLock)
-            _c._lblLevel.color = NGUIText.ParseColor32("FFA900FF", 0);
+            _c._lblLevel.color = NGUIText.ParseColor32(Define.LOCK_COLOR, 0);
     }
 
     public bool IsShowRange()
@@ -79,8 +79,5 @@ public class UI_UnitInfo : MonoBehaviour
         }
 
         _c._spRange.gameObject.SetActive(flag);
-
-        if (flag == false)
-            return;
     }
 }

@@ -8,8 +8,8 @@ public class Popup_CrossPromotion : PopupBase
 		base.Show (arg);
 		UIEventListener.Get(util.Find(gameObject, "btn_ok")).onClick = OnClick_btn_ok;
 		UIEventListener.Get(util.Find(gameObject, "btn_cancel")).onClick = OnClick_btn_close;
-		UILabel name = util.GetOrAddComponent<UILabel>(gameObject, "desc/lblGameName");
-		name.text = GameGlobal.Instance._crossPromotionInfo.name;
+		UILabel lblGameName = util.GetOrAddComponent<UILabel>(gameObject, "desc/lblGameName");
+		lblGameName.text = GameGlobal.Instance._crossPromotionInfo.name;
 		DownloadTexture dt = util.GetOrAddComponent<DownloadTexture>(gameObject, "desc/txtrImage");
 		dt.url = GameGlobal.Instance._crossPromotionInfo.imgUrl;
 		dt.gameObject.SetActive(true);

@@ -3,24 +3,24 @@ using UnityEngine;
 
 public class Popup_Ok : PopupBase 
 {
-	private Popup_Ok.ARG _arg;
+	private ARG _arg;
 
 	protected override string _goBtnClosePath { get { return "btn_ok"; } }
 
 	public override void Show (object oArg = null)
 	{
 		base.Show (oArg);
-		this._arg = (oArg as Popup_Ok.ARG);
+		_arg = oArg as ARG;
 		UIEventListener.Get(util.Find(gameObject, "btn_ok")).onClick = OnClick_btn_close;
-		util.GetComponent<UILabel>(gameObject, "label1").text = this._arg._msg;
+		util.GetComponent<UILabel>(gameObject, "label1").text = _arg._msg;
 	}
 
 	protected override void OnClick_btn_close (GameObject go)
 	{
 		base.OnClick_btn_close (go);
-		if (this._arg._cbYes != null)
+		if (_arg._cbYes != null)
 		{
-			this._arg._cbYes();
+			_arg._cbYes();
 		}
 	}
 

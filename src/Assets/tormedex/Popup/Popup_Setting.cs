@@ -12,13 +12,13 @@ public class Popup_Setting : PopupBase
 
 	private void BindComponent()
 	{
-		this._sldMusic = util.GetComponent<UISlider>(gameObject, "pivot/music");
-		this._sldSound = util.GetComponent<UISlider>(gameObject, "pivot/sound");
-		this._lblLanguage = util.GetComponent<UILabel>(gameObject, "pivot/language/lblLang");
-		this._lblVer = util.GetComponent<UILabel>(gameObject, "pivot/version/Label");
+		_sldMusic = util.GetComponent<UISlider>(gameObject, "pivot/music");
+		_sldSound = util.GetComponent<UISlider>(gameObject, "pivot/sound");
+		_lblLanguage = util.GetComponent<UILabel>(gameObject, "pivot/language/lblLang");
+		_lblVer = util.GetComponent<UILabel>(gameObject, "pivot/version/Label");
 
-		EventDelegate.Add(this._sldMusic.onChange, OnSliderMusicChange);
-		EventDelegate.Add(this._sldSound.onChange, OnSliderSoundChange);
+		EventDelegate.Add(_sldMusic.onChange, OnSliderMusicChange);
+		EventDelegate.Add(_sldSound.onChange, OnSliderSoundChange);
 
 		UIEventListener.Get(util.Find(gameObject, "pivot/language")).onClick = OnClick_btn_language;
 		UIEventListener.Get(util.Find(gameObject, "pivot/version/Label")).onClick = OnClick_btn_market;
@@ -36,21 +36,21 @@ public class Popup_Setting : PopupBase
 	public override void Show (object oArg = null)
 	{
 		base.Show (oArg);
-		this.BindComponent();
-		this._sldMusic.value = PlayerPrefs.GetFloat(PlayerPrefabsKey.VOLUME_BGM, 1.0f);
-		this._sldSound.value = PlayerPrefs.GetFloat(PlayerPrefabsKey.VOLUME_SOUND, 1.0f);
-		this._lblLanguage.text = StringManager.Instance.GetStrLanguage();
-		this._lblVer.text = string.Format("QQ Defense. ver {0}", Application.version);
+		BindComponent();
+		_sldMusic.value = PlayerPrefs.GetFloat(PlayerPrefabsKey.VOLUME_BGM, Define.DEFAULT_BGM_VOLUME);
+		_sldSound.value = PlayerPrefs.GetFloat(PlayerPrefabsKey.VOLUME_SOUND, Define.DEFAULT_SOUND_VOLUME);
+		_lblLanguage.text = StringManager.Instance.GetStrLanguage();
+		_lblVer.text = string.Format("QQ Defense. ver {0}", Application.version);
 	}
 
 	private void OnSliderMusicChange()
 	{
-		SoundManager.Instance.SetVolumeBgm(this._sldMusic.value);
+		SoundManager.Instance.SetVolumeBgm(_sldMusic.value);
 	}
 
 	private void OnSliderSoundChange()
 	{
-		SoundManager.Instance.SetVolume(this._sldSound.value);
+		SoundManager.Instance.SetVolume(_sldSound.value);
 	}
 
 	private void OnClick_btn_language(GameObject go)
@@ -64,7 +64,7 @@ public class Popup_Setting : PopupBase
 			StringManager._langType = StringManager.LANG_TYPE.EN;
 		}
 		PlayerPrefs.SetInt(PlayerPrefabsKey.LANG_TYPE, (int)StringManager._langType);
-		this._lblLanguage.text = StringManager.Instance.GetStrLanguage();
+		_lblLanguage.text = StringManager.Instance.GetStrLanguage();
 		GameGlobal.Instance._gameScene._ui.ResetByLanguage();
 	}
 

@@ -59,14 +59,14 @@ public static class RedBallHelper
 
 	public static void SetActiveRedBall(TYPE type, bool flag)
 	{
-		string s = PlayerPrefabsKey.REDBALL(type);
-		int v = flag ? 1 : 0;
-		PlayerPrefs.SetInt(s, v);
+		string key = PlayerPrefabsKey.REDBALL(type);
+		int value = flag ? 1 : 0;
+		PlayerPrefs.SetInt(key, value);
 	}
 
 	public static bool GetActiveRedBall(TYPE type)
 	{
-		string s = PlayerPrefabsKey.REDBALL(type);
-		return PlayerPrefs.GetInt(s) == 0 ? false : true;
+		string key = PlayerPrefabsKey.REDBALL(type);
+		return PlayerPrefs.GetInt(key) != 0;
 	}
 }

@@ -13,7 +13,7 @@ public class ITEM_GameMenu : MonoBehaviour
     Comp _c             = new Comp();
     TYPE _type          = TYPE.SHOP;
 
-    long _lastSkillUseTicks = 0;
+    long _adStartTicks = 0;
 
     class CompShop
     {
@@ -120,8 +120,8 @@ public class ITEM_GameMenu : MonoBehaviour
     public static ITEM_GameMenu Create(GameObject goParent)
     {
         string path        = "Prefab/UI/ITEM_GameMenu";
-        GameObject goReward = ResourceManager.Instantiate(path, goParent);
-        return goReward.AddComponent<ITEM_GameMenu>();
+        GameObject go = ResourceManager.Instantiate(path, goParent);
+        return go.AddComponent<ITEM_GameMenu>();
     }
 
     void InitComponent()
@@ -224,24 +224,23 @@ public class ITEM_GameMenu : MonoBehaviour
 
         UtilForNGUI.SetSprite(_c._shop._spIcon, shopInfo.icon, string.Empty);
         _c._shop._wtlName.Set(StringManager.Instance.Get(shopInfo.name));
-        _c._shop._wtlPrice.gameObject.SetActive(shopInfo.priceType == 0);
-        Color color = shopInfo.priceType == 2 ? Color.white : _c._shop._colorOrigin;
-        _c._shop._spIcon.color = color;
+        _c._shop._wtlPrice.gameObject.SetActive(shopInfo.priceType == (int)PRICE_TYPE.CASH);
+        _c._shop._spIcon.color = shopInfo.priceType == (int)PRICE_TYPE.CROSS_PROMOTION ? Color.white : _c._shop._colorOrigin;
 
-        if(shopInfo.priceType == 0)
+        if(shopInfo.priceType == (int)PRICE_TYPE.CASH)
         {
             _c._shop._spPriceIcon.spriteName = StringManager.Instance.GetIcon(ITEM_TYPE.CASH);
             _c._shop._wtlPriceType.SetKey("buy");
             _c._shop._wtlPriceType.Set();
             _c._shop._wtlPrice.Set(shopInfo.price);
         }
-        else if(shopInfo.priceType == 1)
+        else if(shopInfo.priceType == (int)PRICE_TYPE.AD)
         {
             _c._shop._spPriceIcon.spriteName = string.Empty;
             _c._shop._wtlPriceType.SetKey("ad_show");
             _c._shop._wtlPriceType.Set();
         }
-        else if(shopInfo.priceType == 2)
+        else if(shopInfo.priceType == (int)PRICE_TYPE.CROSS_PROMOTION)
         {
             _c._shop._spPriceIcon.spriteName = string.Empty;
             _c._shop._wtlPriceType.SetKey("ad_game");
@@ -265,7 +264,7 @@ public class ITEM_GameMenu : MonoBehaviour
             _c._shop._wtlDesc.Set(StringManager.Instance.Get(shopInfo.desc));
         }
 
-        if (shopInfo.type == SHOP_TYPE.SHOP_FUSION && shopInfo.priceType == 1)
+        if (shopInfo.type == SHOP_TYPE.SHOP_FUSION && shopInfo.priceType == (int)PRICE_TYPE.AD)
         {
             int unlockStage = DataManager.Instance._stageDesiginInfo.adUnlockStage;
             bool isDisable  = unlockStage > GameGlobal.Instance._ingameData._curStage;
@@ -460,7 +459,7 @@ public class ITEM_GameMenu : MonoBehaviour
                 return;
             }
 
-            _lastSkillUseTicks = DateTime.UtcNow.Ticks;
+            _adStartTicks = DateTime.UtcNow.Ticks;
             AdManager.Instance.ShowAd(AdManager.AD_REWARD_TYPE.NONE, OnAdFinish);
         }
         else if(_shopInfo.priceType == (int)PRICE_TYPE.CROSS_PROMOTION)
@@ -471,7 +470,7 @@ public class ITEM_GameMenu : MonoBehaviour
 
     private void OnAdFinish(AdManager.AD_SHOW_RESULT result, AdManager.AD_REWARD_TYPE rewardType)
     {
-        long elapsedTicks = DateTime.UtcNow.Ticks - _lastSkillUseTicks;
+        long elapsedTicks = DateTime.UtcNow.Ticks - _adStartTicks;
         gameutil.AddTicksActiveSkill(elapsedTicks);
 
         if(result != AdManager.AD_SHOW_RESULT.SUCCESS)

@@ -55,14 +55,14 @@ public class Popup_ArtifactReSell : PopupBase
         _c._wtlName.Set(StringManager.Instance.Get(artifactInfo.name));
         _c._wtlLevel.Set(_userArtifact.level);
 
-        string tempArg2 = string.Empty;
+        string skillName = string.Empty;
         if (artifactInfo.arg.ContainsKey(ARTIFACT_ARG_TYPE.ACTIVE_SKILL_ID))
         {
             int skillId = (int)artifactInfo.arg[ARTIFACT_ARG_TYPE.ACTIVE_SKILL_ID];
             ActiveSkillInfo skillInfo = DataManager.Instance._dicActiveSkillInfo[skillId];
-            tempArg2 = StringManager.Instance.Get(skillInfo.name);
+            skillName = StringManager.Instance.Get(skillInfo.name);
         }
-        _c._wtlDesc1.Set(StringManager.Instance.Get(artifactInfo.desc1, levelInfo.value, tempArg2));
+        _c._wtlDesc1.Set(StringManager.Instance.Get(artifactInfo.desc1, levelInfo.value, skillName));
         _c._wtlDesc2.Set(StringManager.Instance.Get(artifactInfo.desc2, levelInfo.addDamage));
         
         bool bLegend = ArtifactHelper.IsLegend(_userArtifact.id);

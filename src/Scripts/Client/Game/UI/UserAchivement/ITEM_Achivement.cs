@@ -64,9 +64,7 @@ public class ITEM_Achivement : MonoBehaviour
     {
         AchivementInfo dataInfo      = DataManager.Instance._dicAchivementInfo[_data.id];
         bool isMaxLevel              = _data.level >= dataInfo._maxLevel;
-        int curLevel                 = Mathf.Max(1, _data.level);
         int nextLevel                = Mathf.Min(dataInfo._maxLevel, _data.level + 1);
-        AchivementLevelInfo curInfo  = DataManager.Instance.GetAchivementLevelInfo(_data.id, curLevel);
         AchivementLevelInfo nextInfo = DataManager.Instance.GetAchivementLevelInfo(_data.id, nextLevel);
         string strValue              = gameutil.GetNumberString(_data.value);
         string strNextValue          = gameutil.GetNumberString(nextInfo.value);
