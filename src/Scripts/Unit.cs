@@ -60,7 +60,7 @@ public class Unit : MonoBehaviour
         get 
         {
             float time = _info.attackDuration / StageHelper._attackDurationBuffRatio;
-            return Mathf.Max(0.2f, time);
+            return Mathf.Max(Define.MIN_ATTACK_DURATION, time);
         }
     } // 공격 속도
 
@@ -206,9 +206,9 @@ public class Unit : MonoBehaviour
     void Drag()
     {
         Vector3 pos = InputManager.Instance._posScreenTouchLast;
-        Vector3 tempVec3 = InputManager.Instance._camera.ScreenToWorldPoint(pos);
-        tempVec3.z = 0f;
-        _gameScene._pivotTouch.transform.position = tempVec3;
+        Vector3 worldPos = InputManager.Instance._camera.ScreenToWorldPoint(pos);
+        worldPos.z = 0f;
+        _gameScene._pivotTouch.transform.position = worldPos;
 
         WT_SpringPosition sp = util.GetOrAddComponent<WT_SpringPosition>(gameObject);
         sp.target = _gameScene._pivotTouch.transform.localPosition;
@@ -287,8 +287,8 @@ public class Unit : MonoBehaviour
             return;
         }
 
-        bool bGameSceneWillSpawn = (_gameScene._queueWillSpawnEnemyInfo.Count == 0);
-        if (bGameSceneWillSpawn)
+        bool bSpawnFinished = (_gameScene._queueWillSpawnEnemyInfo.Count == 0);
+        if (bSpawnFinished)
         {
             _target = GetProperTarget();
             RotateCanon();
@@ -296,7 +296,7 @@ public class Unit : MonoBehaviour
 
         if (_fireElapsed > _attackDuration + _fireDelay)
         {
-            if (bGameSceneWillSpawn == false)
+            if (bSpawnFinished == false)
             {
                 _target = GetProperTarget();
                 RotateCanon();
@@ -380,10 +380,10 @@ public class Unit : MonoBehaviour
         _gameScene._map.SetUnitBlockHighlight(-1);
 
         Vector3 pos = InputManager.Instance._posScreenTouchLast;
-        Vector3 tempVec3 = InputManager.Instance._camera.ScreenToWorldPoint(pos);
-        tempVec3.z = 0f;
+        Vector3 worldPos = InputManager.Instance._camera.ScreenToWorldPoint(pos);
+        worldPos.z = 0f;
 
-        _blockTaraget = _gameScene._map.GetNearstBlock(tempVec3);
+        _blockTaraget = _gameScene._map.GetNearstBlock(worldPos);
         
         if (_blockTaraget == null)
         {

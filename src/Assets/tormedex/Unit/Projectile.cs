@@ -57,153 +57,153 @@ public class Projectile : MonoBehaviour
 
 	public virtual void Initialize(Unit unit, GameScene gameScene, Enemy target, TYPE type)
 	{
-		this.gameObject.SetActive(true);
-		this._gameScene = gameScene;
-		this._target = target;
-		this._type = type;
-		this._level = unit._level;
-		this._speed = unit._projectileSpeed;
-		this._accel = unit._projectileAccel;
-		this._damage = unit._attackPower;
-		this._sr.color = gameutil.GetLevelColor(unit._level);
+		gameObject.SetActive(true);
+		_gameScene = gameScene;
+		_target = target;
+		_type = type;
+		_level = unit._level;
+		_speed = unit._projectileSpeed;
+		_accel = unit._projectileAccel;
+		_damage = unit._attackPower;
+		_sr.color = gameutil.GetLevelColor(unit._level);
 
 		if (unit._criticalRatio >= UnityEngine.Random.Range(0.0f, 1.0f))
 		{
-			this._damage *= unit._criticalDamage;
-			this._isCritical = true;
+			_damage *= unit._criticalDamage;
+			_isCritical = true;
 		}
 		else
 		{
-			this._isCritical = false;
+			_isCritical = false;
 		}
 
-		if (this._type == TYPE.NORMAL)
+		if (_type == TYPE.NORMAL)
 		{
-			this._goSr.SetActive(true);
+			_goSr.SetActive(true);
 		}
-		else if (this._type == TYPE.LIGHTNING)
+		else if (_type == TYPE.LIGHTNING)
 		{
-			this._speed *= 100.0f;
-			this._goSr.SetActive(false);
+			_speed *= 100.0f;
+			_goSr.SetActive(false);
 
-			this._lstData.Clear();
+			_lstData.Clear();
 			List<PassiveSkill> lstP = GameGlobal.Instance._ingameData._lstPassiveSkill;
-			this._passiveLightningHitCount = lstP.Find(x => x._id == 700);
-			this._passiveLightningDamageDecrease = lstP.Find(x => x._id == 800);
-			this._maxTargetCount = (int)this._passiveLightningHitCount._value;
-			this._curTargetCount = 1;
+			_passiveLightningHitCount = lstP.Find(x => x._id == 700);
+			_passiveLightningDamageDecrease = lstP.Find(x => x._id == 800);
+			_maxTargetCount = (int)_passiveLightningHitCount._value;
+			_curTargetCount = 1;
 
-			LightningBoltScript lbs = this._gameScene.GetEmptyLightningEffect();
+			LightningBoltScript lbs = _gameScene.GetEmptyLightningEffect();
 			lbs.StartObject = unit._pivotFire.gameObject;
 			lbs.EndObject = target._goIcon;
 			LineRenderer lr = lbs.gameObject.GetComponent<LineRenderer>();
-			lr.startColor = gameutil.GetLevelColor(this._level);
+			lr.startColor = gameutil.GetLevelColor(_level);
 
 			LightningEffectData led;
 			led._script = lbs;
 			led._from = target;
 			led._to = target;
-			this._lstData.Add(led);
-			GameGlobal.Instance.StartCoroutine(this.Co_DestoryEffect(lbs));
+			_lstData.Add(led);
+			GameGlobal.Instance.StartCoroutine(Co_DestoryEffect(lbs));
 		}
 	}
 
 	public virtual void SetState(STATE state)
 	{
-		this._state = state;
-		base.enabled = this._state != STATE.NONE;
+		_state = state;
+		enabled = _state != STATE.NONE;
 		if (state == STATE.NONE)
 		{
-			this.gameObject.SetActive(false);
-			if (this._type == TYPE.LIGHTNING)
+			gameObject.SetActive(false);
+			if (_type == TYPE.LIGHTNING)
 			{
-				this._lstData.Clear();
+				_lstData.Clear();
 			}
 		}
 	}
 
 	protected virtual void Update()
 	{
-		switch (this._state)
+		switch (_state)
 		{
 		case STATE.MOVE:
-			this.PlayMove();
+			PlayMove();
 			break;
 
 		case STATE.SPAWN:
-			this.SetState(STATE.MOVE);
+			SetState(STATE.MOVE);
 			break;
 		}
 	}
 
 	private void PlayMove()
 	{
-		if (this._target._state == Enemy.STATE.NONE)
+		if (_target._state == Enemy.STATE.NONE)
 		{
-			this.SetState(STATE.NONE);
+			SetState(STATE.NONE);
 			return;
 		}
-		float distance = (this._target._tr.localPosition - this._tr.localPosition).magnitude;
-		this._speed += Time.deltaTime * this._accel;
-		float moveDistance = Time.deltaTime * this._speed;
-		Vector3 tPos = Vector3.MoveTowards(this._tr.localPosition, this._target._tr.localPosition, moveDistance);
+		float distance = (_target._tr.localPosition - _tr.localPosition).magnitude;
+		_speed += Time.deltaTime * _accel;
+		float moveDistance = Time.deltaTime * _speed;
+		Vector3 nextPos = Vector3.MoveTowards(_tr.localPosition, _target._tr.localPosition, moveDistance);
 		if (moveDistance >= distance)
 		{
 			//hit
-			this.OnHit();
+			OnHit();
 		}
-		this._tr.localPosition = tPos;
+		_tr.localPosition = nextPos;
 	}
 
 	private void OnHit()
 	{
 		bool hitDone = true;
-		if (this._target != null)
+		if (_target != null)
 		{
-			this._target.OnHit(this);
-			if (this._type == TYPE.LIGHTNING)
+			_target.OnHit(this);
+			if (_type == TYPE.LIGHTNING)
 			{
-				hitDone = this.OnHitLightning();
+				hitDone = OnHitLightning();
 			}
 		}
 		if (hitDone)
 		{
-			this.SetState(STATE.NONE);
-			this._tr.localPosition = new Vector3(10000, 10000, 0);
+			SetState(STATE.NONE);
+			_tr.localPosition = new Vector3(10000, 10000, 0);
 		}
 	}
 
 	private bool OnHitLightning()
 	{
-		if (this._curTargetCount >= this._maxTargetCount)
+		if (_curTargetCount >= _maxTargetCount)
 		{
 			return true;
 		}
 
-		Enemy ee = this.FindNearEnemy(this._target, 500.0f);
-		if (ee == null)
+		Enemy nextEnemy = FindNearEnemy(_target, 500.0f);
+		if (nextEnemy == null)
 		{
 			return true;
 		}
 
-		LightningBoltScript lbs = this._gameScene.GetEmptyLightningEffect();
-		lbs.StartObject = this._target._goIcon;
-		lbs.EndObject = ee._goIcon;
+		LightningBoltScript lbs = _gameScene.GetEmptyLightningEffect();
+		lbs.StartObject = _target._goIcon;
+		lbs.EndObject = nextEnemy._goIcon;
 		LineRenderer lr = lbs.gameObject.GetComponent<LineRenderer>();
-		lr.startColor = gameutil.GetLevelColor(this._level);
+		lr.startColor = gameutil.GetLevelColor(_level);
 
 		LightningEffectData led;
 		led._script = lbs;
-		led._from = this._target;
-		led._to = ee;
-		this._lstData.Add(led);
+		led._from = _target;
+		led._to = nextEnemy;
+		_lstData.Add(led);
 			
-		this._target = ee;
-		this._curTargetCount++;
-		double decDamage = this._damage * this._passiveLightningDamageDecrease._value * 0.01;
-		this._damage -= decDamage;
-		GameGlobal.Instance.StartCoroutine(this.Co_DestoryEffect(lbs));
-		this.SetState(STATE.MOVE);
+		_target = nextEnemy;
+		_curTargetCount++;
+		double decDamage = _damage * _passiveLightningDamageDecrease._value * 0.01;
+		_damage -= decDamage;
+		GameGlobal.Instance.StartCoroutine(Co_DestoryEffect(lbs));
+		SetState(STATE.MOVE);
 		return false;
 	}
 
@@ -226,40 +226,40 @@ public class Projectile : MonoBehaviour
 
 	private Enemy FindNearEnemy(Enemy from, float distanceLimit)
 	{
-		this._lstDistance.Clear();
-		foreach (Enemy ee in this._gameScene._lstEnemy)
+		_lstDistance.Clear();
+		foreach (Enemy enemy in _gameScene._lstEnemy)
 		{
-			if (!this._gameScene.IsAlive(ee))
+			if (!_gameScene.IsAlive(enemy))
 			{
 				continue;
 			}
-			if (ee._seq == from._seq)
+			if (enemy._seq == from._seq)
 			{
 				continue;
 			}
 
-			float distance = (from._tr.localPosition - ee._tr.localPosition).magnitude;
+			float distance = (from._tr.localPosition - enemy._tr.localPosition).magnitude;
 			if (distanceLimit < distance)
 			{
 				continue;
 			}
-			if (this._lstData.FindIndex(y => y._from._seq == ee._seq || y._to._seq == ee._seq) != -1)
+			if (_lstData.FindIndex(y => y._from._seq == enemy._seq || y._to._seq == enemy._seq) != -1)
 			{
 				continue;
 			}
-			this._lstDistance.Add(new KeyValuePair<Enemy, float>(ee, distance));
+			_lstDistance.Add(new KeyValuePair<Enemy, float>(enemy, distance));
 		}
 
-		if (this._lstDistance.Count == 0)
+		if (_lstDistance.Count == 0)
 		{
 			return null;
 		}
 
-		this._lstDistance.Sort((lhs, rhs) =>
+		_lstDistance.Sort((lhs, rhs) =>
 		{
 			return lhs.Value.CompareTo(rhs.Value);
 		});
 
-		return this._lstDistance[0].Key;
+		return _lstDistance[0].Key;
 	}
 }

@@ -227,7 +227,7 @@ public class Enemy : MonoBehaviour
 			 moveAmount = Time.deltaTime * _speed;
 			if (GameGlobal.Instance._gameScene._state == GameScene.STATE.SPAWN)
 			{
-				moveAmount *= 5f;
+				moveAmount *= Define.SPAWN_EXCEL_SPEED;
 			}
 		}
 

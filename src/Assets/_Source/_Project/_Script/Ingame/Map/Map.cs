@@ -174,7 +174,7 @@ public class Map : MonoBehaviour
         int loopIdx = 0;
         while (true)
         {
-            var nextBlock = prevPath == null ? GetNextBlock(null) : GetNextBlock(prevPath);
+            var nextBlock = GetNextBlock(prevPath);
             Path path = new Path
             {
                 _index = _lstPath.Count,
