@@ -242,7 +242,7 @@ public class ClickBuffInfo
     public void Reparsing()
     {
         type = (CLICK_BUFF_TYPE)Enum.Parse(typeof(CLICK_BUFF_TYPE), strType);
-        isShowAd = intIsShowAd == 1 ? true : false;
+        isShowAd = intIsShowAd == 1;
     }
 }
 
@@ -453,21 +453,21 @@ public class DataManager : MonoBehaviour
         }
 
         //리소스
-        TextAsset mapResourceAsset = ResourceManager.Load<TextAsset>(string.Format("Data/mapResourceSet.json"));
+        TextAsset mapResourceAsset = ResourceManager.Load<TextAsset>("Data/mapResourceSet.json");
         _lstMapResourceInfo = WTJson.FromJsonList<MapResourceSetInfo>(mapResourceAsset.text);
     }
 
 	//유닛
 	private void LoadUnit()
 	{
-        TextAsset asset = ResourceManager.Load<TextAsset>(string.Format("Data/unit.json"));
+        TextAsset asset = ResourceManager.Load<TextAsset>("Data/unit.json");
         _dicUnitInfo = WTJson.FromJsonDic<int, UnitInfo>(asset.text, "id");
 	}
 
 	//적
 	private void LoadEnemy()
 	{
-		TextAsset asset = ResourceManager.Load<TextAsset>(string.Format("Data/enemy.json"));
+		TextAsset asset = ResourceManager.Load<TextAsset>("Data/enemy.json");
         List<EnemyInfo> lst = WTJson.FromJsonList<EnemyInfo>(asset.text);
         foreach(EnemyInfo info in lst)
         {
@@ -497,10 +497,10 @@ public class DataManager : MonoBehaviour
     //스테이지
     private void LoadStage()
     {
-        TextAsset asset = ResourceManager.Load<TextAsset>(string.Format("Data/stage_design.json"));
+        TextAsset asset = ResourceManager.Load<TextAsset>("Data/stage_design.json");
         _stageDesiginInfo = WTJson.FromJsonKeyValue<StageDesignInfo>(asset.text);
 
-        asset = ResourceManager.Load<TextAsset>(string.Format("Data/stageSpawn.json"));
+        asset = ResourceManager.Load<TextAsset>("Data/stageSpawn.json");
         _lstStageSpawnInfo = WTJson.FromJsonList<StageSpawnInfo>(asset.text);
     }
 
@@ -518,7 +518,7 @@ public class DataManager : MonoBehaviour
 	//상점
 	private void LoadShop()
 	{
-        TextAsset asset = ResourceManager.Load<TextAsset>(string.Format("Data/shop.json"));
+        TextAsset asset = ResourceManager.Load<TextAsset>("Data/shop.json");
         _lstShopInfo = WTJson.FromJsonList<ShopInfo>(asset.text);
         foreach(ShopInfo info in _lstShopInfo)
         {
@@ -531,7 +531,7 @@ public class DataManager : MonoBehaviour
 	private void LoadActiveSkill()
 	{
         //스킬 정보
-		TextAsset asset = ResourceManager.Load<TextAsset>(string.Format("Data/activeSkill.json"));
+		TextAsset asset = ResourceManager.Load<TextAsset>("Data/activeSkill.json");
         _dicActiveSkillInfo = WTJson.FromJsonDic<int, ActiveSkillInfo>(asset.text, "id");
         foreach (KeyValuePair<int, ActiveSkillInfo> objInfo in _dicActiveSkillInfo)
         {
@@ -540,7 +540,7 @@ public class DataManager : MonoBehaviour
         }
 
         //스킬 레벨 정보
-		asset = ResourceManager.Load<TextAsset>(string.Format("Data/activeSkillLevel.json"));
+		asset = ResourceManager.Load<TextAsset>("Data/activeSkillLevel.json");
         List<ActiveSkillLevelInfo> activeSkillLevelinfoLst = WTJson.FromJsonList<ActiveSkillLevelInfo>(asset.text);
 
 		_dicActiveSkillValueLevelInfo.Clear();
@@ -564,7 +564,7 @@ public class DataManager : MonoBehaviour
 	private void LoadPassiveSkill()
 	{
         //스킬 정보
-		TextAsset asset = ResourceManager.Load<TextAsset>(string.Format("Data/passiveSkill.json"));
+		TextAsset asset = ResourceManager.Load<TextAsset>("Data/passiveSkill.json");
         _dicPassiveSkillInfo = WTJson.FromJsonDic<int, PassiveSkillInfo>(asset.text, "id");
 
         //사용 체크
@@ -587,8 +587,8 @@ public class DataManager : MonoBehaviour
             objInfo.Value.type = (PASSIVE_SKILL_TYPE)Enum.Parse(typeof(PASSIVE_SKILL_TYPE), objInfo.Value.strType);
             objInfo.Value.strType = string.Empty;
 
-            TextAsset lstEffectAsset = ResourceManager.Load<TextAsset>(string.Format("Data/passiveSkill_{0}.json", objInfo.Key));
-            Dictionary<int, PassiveSkillLevelInfo> infoDic = WTJson.FromJsonDic<int, PassiveSkillLevelInfo>(lstEffectAsset.text, "level");
+            TextAsset levelAsset = ResourceManager.Load<TextAsset>(string.Format("Data/passiveSkill_{0}.json", objInfo.Key));
+            Dictionary<int, PassiveSkillLevelInfo> infoDic = WTJson.FromJsonDic<int, PassiveSkillLevelInfo>(levelAsset.text, "level");
             foreach (KeyValuePair<int, PassiveSkillLevelInfo> kv in infoDic)
             {
                 //최대 레벨
@@ -660,9 +660,9 @@ public class DataManager : MonoBehaviour
             string[] argStrs = kv.Value.strArg.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string argStr in argStrs)
             {
-                string[] s = argStr.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
-                ARTIFACT_ARG_TYPE t = (ARTIFACT_ARG_TYPE)Enum.Parse(typeof(ARTIFACT_ARG_TYPE), s[0]);
-                kv.Value.arg.Add(t, double.Parse(s[1]));
+                string[] keyValue = argStr.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
+                ARTIFACT_ARG_TYPE argType = (ARTIFACT_ARG_TYPE)Enum.Parse(typeof(ARTIFACT_ARG_TYPE), keyValue[0]);
+                kv.Value.arg.Add(argType, double.Parse(keyValue[1]));
             }
             kv.Value.strArg = string.Empty;
         }
@@ -730,7 +730,7 @@ public class DataManager : MonoBehaviour
 	}
 
 	//특정 타입, 특정 인자값 유물 정보
-	public ArtifactInfo GetArtifactInfo(ARTIFACT_TYPE type, ARTIFACT_ARG_TYPE artType, double argValue)
+	public ArtifactInfo GetArtifactInfo(ARTIFACT_TYPE type, ARTIFACT_ARG_TYPE argType, double argValue)
 	{
         foreach (KeyValuePair<int, ArtifactInfo> kv in _dicArtifactInfo)
         {
@@ -740,7 +740,7 @@ public class DataManager : MonoBehaviour
 			}
 
 			double value;
-			if(kv.Value.arg.TryGetValue(artType, out value) == false)
+			if(kv.Value.arg.TryGetValue(argType, out value) == false)
 			{
 				continue;
 			}
@@ -809,9 +809,9 @@ public class DataManager : MonoBehaviour
 	public AchivementLevelInfo GetAchivementLevelInfo(int id, int level)
 	{
         AchivementLevelInfoKey key = new AchivementLevelInfoKey(id, level);
-		AchivementLevelInfo _info ;
-                _dicAchivementLevelInfo.TryGetValue(key, out _info) ;
-        return _info;
+		AchivementLevelInfo info;
+		_dicAchivementLevelInfo.TryGetValue(key, out info);
+        return info;
 	}
 
     //클릭버프
@@ -832,7 +832,7 @@ public class DataManager : MonoBehaviour
     //튜토리얼
     private void LoadTutorial()
     {
-        TextAsset asset = ResourceManager.Load<TextAsset>(string.Format("Data/tutorial.json"));
+        TextAsset asset = ResourceManager.Load<TextAsset>("Data/tutorial.json");
         _dicTutorialInfo = WTJson.FromJsonDic<int, TutorialInfo>(asset.text, "id");
 
         //조건
@@ -841,9 +841,9 @@ public class DataManager : MonoBehaviour
             string[] conditionStrs = kv.Value.strCondition.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string argStr in conditionStrs)
             {
-                string[] s = argStr.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
-                TUTORIAL_CONDITION_TYPE t = (TUTORIAL_CONDITION_TYPE)Enum.Parse(typeof(TUTORIAL_CONDITION_TYPE), s[0]);
-                kv.Value.condition.Add(t, double.Parse(s[1]));
+                string[] keyValue = argStr.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
+                TUTORIAL_CONDITION_TYPE conditionType = (TUTORIAL_CONDITION_TYPE)Enum.Parse(typeof(TUTORIAL_CONDITION_TYPE), keyValue[0]);
+                kv.Value.condition.Add(conditionType, double.Parse(keyValue[1]));
             }
             kv.Value.strCondition = string.Empty;
         }

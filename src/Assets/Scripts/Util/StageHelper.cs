@@ -44,14 +44,14 @@ public static class StageHelper {
             if (skill._info.type != ACTIVE_SKILL_TYPE.CRITICAL_RATIO_INCREASE) continue;
             totalRatio += skill._value;
         }
-        _criticalBuffRatio = (float)(totalRatio * 0.01f);
+        _criticalBuffRatio = totalRatio * 0.01f;
         totalRatio = 0;
         foreach (UserClickBuffInfo buff in ClickBuffManager.Instance._lstUserClickBuffInfo) {
             if (buff.state != USER_CLICK_BUFF_STATE.ON_BUFF) continue;
             if (buff.info.type != CLICK_BUFF_TYPE.CRITICAL_RATIO_INCREASE) continue;
             totalRatio += ClickBuffManager.Instance.GetValue(buff.info);
         }
-        _criticalBuffRatio += (float)(totalRatio * 0.01f);
+        _criticalBuffRatio += totalRatio * 0.01f;
         totalRatio = 0;
         foreach (User_Artifact art in GameGlobal.Instance._ingameData._lstUserArtifact) {
             ArtifactInfo info = DataManager.Instance._dicArtifactInfo[art.id];
@@ -61,7 +61,7 @@ public static class StageHelper {
                 break;
             }
         }
-        _criticalBuffRatio += (float)(totalRatio * 0.01f);
+        _criticalBuffRatio += totalRatio * 0.01f;
     }
     private static void SetAttackDurationBuffRatio() {
         _attackDurationBuffRatio = 1;
@@ -71,14 +71,14 @@ public static class StageHelper {
             if (skill._info.type != ACTIVE_SKILL_TYPE.ATTACK_SPEED_INCRESE) continue;
             totalRatio += skill._value;
         }
-        _attackDurationBuffRatio = (float)(1 + totalRatio * 0.01f);
+        _attackDurationBuffRatio = 1 + totalRatio * 0.01f;
 
         totalRatio = 0;
         foreach (PassiveSkill skill in GameGlobal.Instance._ingameData._lstPassiveSkill) {
             if (skill._info.type != PASSIVE_SKILL_TYPE.ATTACK_SPEED_INCRESE) continue;
             totalRatio += (float)skill._value;
         }
-        _attackDurationBuffRatio *= (float)(1 + totalRatio * 0.01f);
+        _attackDurationBuffRatio *= (1 + totalRatio * 0.01f);
 
         totalRatio = 0;
         foreach (UserClickBuffInfo buff in ClickBuffManager.Instance._lstUserClickBuffInfo) {
@@ -86,7 +86,7 @@ public static class StageHelper {
             if (buff.info.type != CLICK_BUFF_TYPE.ATTACK_SPEED_INCRESE) continue;
             totalRatio += ClickBuffManager.Instance.GetValue(buff.info);
         }
-        _attackDurationBuffRatio *= (float)(1 + totalRatio * 0.01f);
+        _attackDurationBuffRatio *= (1 + totalRatio * 0.01f);
     }
     private static void SetAttackPowerBuffRatio() {
         _attackPowerBuffRatio = 1;
@@ -233,13 +233,13 @@ public static class StageHelper {
     public static int GetSpawnUnitLevel(out int grade) {
         InGameData data = GameGlobal.Instance._ingameData;
         PassiveSkill skill = data._lstPassiveSkill.Find(x => x._info.type == PASSIVE_SKILL_TYPE.SPAWN_UNIT_LEVEL_INCREASE);
-        int v1 = (int)skill._value;
-        int v2 = (int)skill._value2;
-        if (v1 > v2) {
-            v2 = v1;
+        int minLevel = (int)skill._value;
+        int maxLevel = (int)skill._value2;
+        if (minLevel > maxLevel) {
+            maxLevel = minLevel;
         }
-        int level = util.Random(v1, v2);
-        grade = level - v1;
+        int level = util.Random(minLevel, maxLevel);
+        grade = level - minLevel;
         return level;
     }
 
