@@ -197,19 +197,19 @@ public class Host
     //한 줄 명령. quit이면 false
     public bool Command(string line)
     {
-        string[] s = line.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        if (s.Length == 0 || s[0].StartsWith("#"))
+        string[] words = line.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#"))
         {
             return true;
         }
         try
         {
-            switch (s[0])
+            switch (words[0])
             {
-                case "wait": Wait(float.Parse(s[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-                case "click": Click(s[1]); break;
-                case "drag": Drag(int.Parse(s[1]), int.Parse(s[2])); break;
-                case "slide": Slide(s[1], float.Parse(s[2], System.Globalization.CultureInfo.InvariantCulture)); break;
+                case "wait": Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+                case "click": Click(words[1]); break;
+                case "drag": Drag(int.Parse(words[1]), int.Parse(words[2])); break;
+                case "slide": Slide(words[1], float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture)); break;
                 case "back": Back(); break;
                 case "screen": _print(Screen()); break;
                 case "quit": return false;

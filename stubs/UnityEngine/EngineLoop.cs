@@ -19,7 +19,6 @@ namespace UnityEngine
 
         public static void Frame(float step)
         {
-            Time.unscaledDeltaTime = step;
             Time.deltaTime = step * Time.timeScale;
             Time.timeD += Time.deltaTime;
             Time.realD += step;

@@ -11,7 +11,6 @@ namespace UnityEngine
         internal Prefab prefab;
         bool _active = true;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
 
         internal GameObject(string name, bool asset, bool inert = false)

@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Object (no native side): names, instance ids, deferred Destroy, prefab Instantiate and Unity's "destroyed equals null" semantics.
-using System;
 
 namespace UnityEngine
 {
@@ -20,16 +19,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object o) { }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            if (original is GameObject go) return (T)(Object)Prefab.Instantiate(go, null);
-            if (original is Component c) return (T)(Object)Prefab.Instantiate(c.gameObject, null).GetComponent(c.GetType());
-            throw new NotSupportedException("Instantiate: only prefab assets from Resources can be instantiated");
-        }
-
         public static GameObject Instantiate(GameObject original, Transform parent) => Prefab.Instantiate(original, parent);
-
-        static bool IsNull(Object o) => (object)o == null || o.destroyed;
 
         public static bool operator ==(Object a, Object b)
         {
@@ -41,7 +31,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => id;
     }

@@ -45,7 +45,7 @@ namespace UnityEngine
 
         static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
 
-        static Data D
+        static Data Current
         {
             get
             {
@@ -60,18 +60,18 @@ namespace UnityEngine
 
         internal static void Reset() => data = null;
 
-        public static int GetInt(string key, int defaultValue = 0) => D.ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => D.floats.TryGetValue(key, out var v) ? v : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => D.strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static void SetInt(string key, int value) { Remove(key); D.ints[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Remove(key); D.floats[key] = value; Save(); }
-        public static void SetString(string key, string value) { Remove(key); D.strings[key] = value; Save(); }
+        public static int GetInt(string key, int defaultValue = 0) => Current.ints.TryGetValue(key, out var v) ? v : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f) => Current.floats.TryGetValue(key, out var v) ? v : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Current.strings.TryGetValue(key, out var v) ? v : defaultValue;
+        public static void SetInt(string key, int value) { Remove(key); Current.ints[key] = value; Save(); }
+        public static void SetFloat(string key, float value) { Remove(key); Current.floats[key] = value; Save(); }
+        public static void SetString(string key, string value) { Remove(key); Current.strings[key] = value; Save(); }
         public static void DeleteAll() { data = new Data(); Save(); }
-        public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(D, options));
+        public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Current, options));
 
         static void Remove(string key)
         {
-            D.ints.Remove(key); D.floats.Remove(key); D.strings.Remove(key);
+            Current.ints.Remove(key); Current.floats.Remove(key); Current.strings.Remove(key);
         }
     }
 }

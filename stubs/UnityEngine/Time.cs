@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         internal static double timeD, realD;
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time => (float)timeD;
         public static float realtimeSinceStartup => (float)realD;
         static float scale = 1f;
@@ -18,7 +17,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            timeD = realD = 0; deltaTime = unscaledDeltaTime = 0; timeScale = 1f; frameCount = 0;
+            timeD = realD = 0; deltaTime = 0; timeScale = 1f; frameCount = 0;
         }
     }
 

@@ -18,27 +18,27 @@ public static class EH
     public static Action<ActiveSkill> ON_ACTIVE_SKILL_STATE_CHANGED;
     public static Action<CLICK_BUTTON_TYPE> ON_CLICK_BUTTON;
 
-    public static void Send(Action a)
+    public static void Send(Action action)
     {
-        if (a != null)
+        if (action != null)
         {
-            a();
+            action();
         }
     }
 
-    public static void Send<T>(Action<T> a, T arg)
+    public static void Send<T>(Action<T> action, T arg)
     {
-        if (a != null)
+        if (action != null)
         {
-            a(arg);
+            action(arg);
         }
     }
 
-    public static void Send<T1, T2>(Action<T1, T2> a, T1 a1, T2 a2)
+    public static void Send<T1, T2>(Action<T1, T2> action, T1 arg1, T2 arg2)
     {
-        if (a != null)
+        if (action != null)
         {
-            a(a1, a2);
+            action(arg1, arg2);
         }
     }
 }

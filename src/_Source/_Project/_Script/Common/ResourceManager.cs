@@ -22,6 +22,6 @@ public static class ResourceManager
             return null;
         }
         Transform trParent = parent != null ? parent.transform : null;
-        return Object.Instantiate(prefab, trParent) as GameObject;
+        return Object.Instantiate(prefab, trParent);
     }
 }

@@ -42,7 +42,7 @@ public class StringManager
     {
         if (loadLangType)
         {
-            _langType = (LANG_TYPE)PlayerPrefs.GetInt(PlayerPrefabsKey.LANG_TYPE, 0);
+            _langType = (LANG_TYPE)PlayerPrefs.GetInt(PlayerPrefabsKey.LANG_TYPE, (int)LANG_TYPE.EN);
         }
 
         _dic.Clear();
